@@ -1,0 +1,111 @@
+using VeldaNo.Models;
+using System.Threading.Tasks;
+
+namespace VeldaNo.Clients
+{
+    public class SsoClient : BaseClient
+    {
+        #region Constructor
+
+        public SsoClient(string url, string authToken)
+        {
+            _baseUrl = url;
+            // The scheme prefix is added here, so callers pass the bare token; passing "Bearer x"
+            // would produce "Bearer Bearer x".
+            _authToken = "Bearer " + authToken;
+        }
+
+        #endregion Constructor
+
+        #region Methods
+
+        /// <summary>
+        /// Returns an empty string for a null or empty url without making a request; otherwise the
+        /// url is used as given, not joined to the base url.
+        /// </summary>
+        public string GetRedirectUrlFromSso(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return string.Empty;
+            }
+
+            string res = GetHttpResponseAsString2(url, _authToken);
+
+            return res;
+        }
+
+        public ProfileModel GetProfileDataForUser(string userId)
+        {
+            if (string.IsNullOrEmpty(userId)) return null;
+            // The id is appended to the path unescaped, so it must already be a valid path
+            // segment.
+            string getUrl = _baseUrl + "/api/2.0/account/Profile/" + userId;
+            var profilePayload = GetDeserializedResponse<ProfileModel>(getUrl, _authToken);
+            return profilePayload;
+        }
+
+        public string UpdateEmailAddressForUser(string userId, string email)
+        {
+            // Both values are required; if either is null or empty no request is made and an empty
+            // string is returned.
+            if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
+            // Email comes before the user id in the path, both unescaped; characters such as '/'
+            // or '?' in the address would change the route.
+            string postUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
+            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+
+            return response;
+        }
+
+        /// <summary>
+        /// Same route and null-on-empty rule as GetProfileDataForUser, without blocking the calling
+        /// thread.
+        /// </summary>
+        public async Task<ProfileModel> GetProfileDataForUserAsync(string userId)
+        {
+            if (string.IsNullOrEmpty(userId)) return null;
+            string getUrl = _baseUrl + "/api/2.0/account/Profile/" + userId;
+
+            return await GetDeserializedResponseAsync<ProfileModel>(getUrl, _authToken);
+        }
+
+        public async Task<string> UpdateEmailAddressForUserAsync(string userId, string email)
+        {
+            if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
+            string postUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
+
+            return await GetDeserializedResponseAsync<string>(postUrl, _authToken);
+        }
+
+        public string SendResetPasswordLinkForUser(string email)
+        {
+            if (string.IsNullOrEmpty(email)) return string.Empty;
+            // The address goes into the query string unescaped, so a '+' or '&' in it changes what
+            // the server receives.
+            string postUrl = _baseUrl + "/api/2.0/account/ResetPassword?emailOrUserName=" + email;
+            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+
+            return response;
+        }
+
+        /// <summary>
+        /// Updates users email address as well as their paperless EOB consent
+        /// </summary>
+        /// <param name="userId"></param>
+        /// <param name="email"></param>
+        /// <param name="paperlessEOBConsent"></param>
+        /// <returns></returns>
+        public string UpdateProfileForUserFromMobile(string userId, string email, bool paperlessEOBConsent)
+        {
+            if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
+            // The flag is sent as bool.ToString(), which gives "True" or "False" with a capital
+            // letter.
+            string postUrl = _baseUrl + "/api/2.0/account/UpdateProfileForUserFromMobile" + "/" + email + "/" + userId + "/" + paperlessEOBConsent.ToString();
+            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+
+            return response;
+        }
+        #endregion Methods
+    }
+}
