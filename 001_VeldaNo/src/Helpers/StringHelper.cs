@@ -223,5 +223,10 @@ namespace VeldaNo.Helpers
         public readonly static string _ZENRAVIALogoForCleverRx = "https://administrator.example/wp-content/uploads/2019/11/logo.png";
         public readonly static string _SELDELIXLogoForCleverRx = "https://www.plansponsor.example/images/logo.png";
         public readonly static string _DORDERELLogoForCleverRx = "https://wellnessprogram.example/wp-content/uploads/2021/02/dorderel-logo-simple-svg-@180.svg";
+        public readonly static string Dollar = "$";
+        public readonly static string _access_Token = "Access_Token";
+        public readonly static string _reprintCardTitle = AppResources.NewCard;
+        public readonly static string _reprintCard = "Would you like a new ID card mailed to the address on file?";
+        public readonly static string _okay = AppResources.Ok;
     }
 }

@@ -209,7 +209,7 @@ namespace VeldaNo.Services
 
                     // Blocks the position handler on the backend and places lookups; these
                     // refreshed places are not passed through FilterGooglePlacesResults.
-                    _places = CreateFences(_startPosition).Result;
+                    _places = Task.Run(() => CreateFences(_startPosition)).Result;
 
                 }
 
@@ -230,9 +230,9 @@ namespace VeldaNo.Services
                                 Task.Factory.StartNew(async () =>
                                 {
                                     await Task.Delay(LINGER * 1000);
-                                    // Compares against the position captured when the timer began,
-                                    // not the position after the delay.
-                                    if (CalculateDistanceInMeters(pin.Geometry.Location.Lat, pin.Geometry.Location.Lng, e.Position.Latitude, e.Position.Longitude) <= TOLERANCE)
+                                    // Compares against where the user is after the delay.
+                                    var position = await _locator.GetPositionAsync(timeout: TimeSpan.FromSeconds(5));
+                                    if (CalculateDistanceInMeters(pin.Geometry.Location.Lat, pin.Geometry.Location.Lng, position.Latitude, position.Longitude) <= TOLERANCE)
                                         Notify(pin);
                                     // The place is dropped whether or not a notification was sent,
                                     // so it cannot trigger again until places are refreshed.

@@ -134,9 +134,9 @@ namespace VeldaNo.Views
                     _host = new Host
                     {
                         ServerName = Application.Current.Properties.ContainsKey("MasterID") ? Convert.ToInt32(Application.Current.Properties["MasterID"]) : 0,
-                        MobileVersion = Plugin.DeviceInfo.CrossDeviceInfo.Current.Version,
-                        Manufacturer = Plugin.DeviceInfo.CrossDeviceInfo.Current.Model,
-                        OS = Plugin.DeviceInfo.CrossDeviceInfo.Current.Platform.ToString()
+                        MobileVersion = global::Plugin.DeviceInfo.CrossDeviceInfo.Current.Version,
+                        Manufacturer = global::Plugin.DeviceInfo.CrossDeviceInfo.Current.Model,
+                        OS = global::Plugin.DeviceInfo.CrossDeviceInfo.Current.Platform.ToString()
                     };
                 }
 

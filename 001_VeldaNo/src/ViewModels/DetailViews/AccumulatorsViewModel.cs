@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using VeldaNo.Clients;
 using VeldaNo.Enums;
-using VeldaNo.Extensions;
 using VeldaNo.Helpers;
 using VeldaNo.Models;
 using VeldaNo.Views.DetailViews;

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using VeldaNo.Helpers;
-using VeldaNo.Views.Failures;
 using VeldaNo.Models;
 using VeldaNo.Views.DetailViews;
 

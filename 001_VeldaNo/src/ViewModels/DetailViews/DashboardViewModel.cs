@@ -367,7 +367,7 @@ namespace VeldaNo.ViewModels.DetailViews
             log.Message = message;
             log.Exception = null;
             var service = new APIService(APIHelper._baseUrl, null);
-           var logger= service.Post<ErrorLogModel>(log,APIHelper._errorLogger,StringHelper._jsonContentType);
+           service.Post<ErrorLogModel>(log,APIHelper._errorLogger,StringHelper._jsonContentType);
             
             
         }

@@ -8,6 +8,7 @@ using VeldaNo.Views.DetailViews;
 using Newtonsoft.Json;
 using VeldaNo.Models;
 using VeldaNo.Clients;
+using VeldaNo.Services;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
@@ -400,6 +401,7 @@ namespace VeldaNo.ViewModels.DetailViews
                                             {
                                                 Identifier = _count,
                                                 IDCardType = "MCU",
+                                                ImageFace = ImageFace.FrontFace,
                                                 IDCardImage = (ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(imageData)))),
                                                 IsTextVisible = IsTextVisible,
                                                 InvalidMessage = InvalidMessage,
@@ -471,6 +473,7 @@ namespace VeldaNo.ViewModels.DetailViews
                             IsImageVisible = false;
                             IsTextVisible = true;
                             BusyBarVisibility = false;
+                            BackImageStringArray = new string[0];
                         }
                         else
                         {
@@ -479,9 +482,8 @@ namespace VeldaNo.ViewModels.DetailViews
                             BackImageStringArray = JsonConvert.DeserializeObject<string[]>(backVirtualIDContent);
                         }
 
-                        // BackImageStringArray is a shared property. After an error response it
-                        // can still hold the previous member number's array, and this line caches
-                        // that array under the new key.
+                        // After an error response an empty array is cached, so this member number
+                        // shows no back face.
                         if (BackImageStringArray != null && !BackImageDataMapMemberList.ContainsKey(memberNumber))
                         {
                             BackImageDataMapMemberList.Add(memberNumber, BackImageStringArray.ToList());
@@ -501,6 +503,16 @@ namespace VeldaNo.ViewModels.DetailViews
                 }
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Asks for a printed copy of the member's card; the service's reply text is shown as is.
+        /// </summary>
+        public async Task RequestIdCardAsync(string memberNumber)
+        {
+            var service = new APIService(APIHelper._ezbBaseUrl, Application.Current.Properties["Access_Token"].ToString());
+            var result = await service.Get<object>(string.Format(APIHelper._ezbBaseUrl + APIHelper._idCardRequestCopy, memberNumber));
+            await _viewInstance.DisplayAlert(Brand._appName, result?.ToString() ?? "ID card request server is down. Please try again later.", StringHelper._ok);
         }
 
         /// <summary>

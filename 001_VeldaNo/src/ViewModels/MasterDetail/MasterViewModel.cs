@@ -1,5 +1,3 @@
-using VeldaNo.Mappers;
-using VeldaNo.Constants;
 using VeldaNo.Resx;
 using Xamarin.Forms;
 using System;
@@ -7,10 +5,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using VeldaNo.Models;
 using VeldaNo.Services;
-using VeldaNo.Views.Pages;
-using VeldaNo.Views.Failures;
 using VeldaNo.Enums;
-using VeldaNo.Licensing;
 using VeldaNo.Views.DetailViews;
 using VeldaNo.Helpers;
 using VeldaNo.Views.MasterDetail;

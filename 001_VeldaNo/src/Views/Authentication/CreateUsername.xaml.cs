@@ -376,8 +376,8 @@ namespace VeldaNo.Views.Authentication
                 var registerUser = JsonConvert.SerializeObject(userModel);
 
                 var result = await service.Post<string, string>(
-                    content: registerUser,
-                    controllerName: APIHelper._registerUser,
+                    data: registerUser,
+                    route: APIHelper._registerUser,
                     contentType: StringHelper._jsonContentType);
 
                 // Success is decided by text: the reply, trimmed and lower-cased, must equal

@@ -351,6 +351,8 @@ namespace VeldaNo.Views.Authentication
                 if (result != null && result == StringHelper._PasswordSuccess)
                 {
                     await DisplayAlert(_viewModelInstance.Brand._appName, StringHelper._changedPasswordMessage, StringHelper._ok);
+                    // The stored password is what a fingerprint sign-in sends, so it follows the change.
+                    await Xamarin.Essentials.SecureStorage.SetAsync("Password", _viewModelInstance.Password);
                     // Replacing MainPage drops the whole navigation stack, so the member has to
                     // sign in again with the new password.
                     Application.Current.MainPage = new LoginPage();

@@ -151,7 +151,7 @@ namespace VeldaNo.Views.Authentication
             try
             {
                 // Api Implementation
-                var service = new APIService(APIHelper._ssoBaseUrl);
+                var service = new APIService(APIHelper._ssoBaseUrl, null);
 
                 //pass the request object
                 var forgotUserName = new ForgotUsernameModel()
@@ -162,8 +162,8 @@ namespace VeldaNo.Views.Authentication
                 var request = JsonConvert.SerializeObject(forgotUserName);
                 //pass json string and API endpoint url to web service to get reset user name
                 var response = await service.Post<string, string>(request, APIHelper._resetUsername, StringHelper._jsonContentType);
-                // A null reply is reported as an invalid email; the controls stay disabled on this
-                // path, and only the indicator is stopped.
+                // A null reply is reported as an invalid email, and the controls are unlocked for
+                // another try.
                 if (response != null)
                 {
                     forgotUsernameActivityIndicator.IsRunning = false;
@@ -175,7 +175,7 @@ namespace VeldaNo.Views.Authentication
                 }
                 else
                 {
-                    forgotUsernameActivityIndicator.IsRunning = false;
+                    EnableButtons();
                     await DisplayAlert(_viewModelInstance.Brand._appName, StringHelper._invalidEmail, StringHelper._ok);
                 }
             }

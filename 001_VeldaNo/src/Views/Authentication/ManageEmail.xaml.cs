@@ -139,7 +139,7 @@ namespace VeldaNo.Views.Authentication
             }
             catch (Exception exc)
             {
-                ExceptionDisplay(exc, _string: "Error occured while navigating to Benefits page.");
+                ExceptionDisplay(exc, message: "Error occured while navigating to Benefits page.");
             }
         }
 
@@ -161,7 +161,7 @@ namespace VeldaNo.Views.Authentication
             }
             catch (Exception exc)
             {
-                ExceptionDisplay(exc, _string: "Error occured while navigating to Home page.");
+                ExceptionDisplay(exc, message: "Error occured while navigating to Home page.");
             }
 
         }

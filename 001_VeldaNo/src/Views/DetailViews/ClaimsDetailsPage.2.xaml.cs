@@ -1,14 +1,11 @@
 using System;
-using VeldaNo.CollectionViewModel;
 using VeldaNo.Components;
 using VeldaNo.CustomControls;
-using VeldaNo.ParseModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClaimsDetailsPage : BaseContentPage
     {
         /// <summary>

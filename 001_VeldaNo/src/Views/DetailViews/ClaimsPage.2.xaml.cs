@@ -10,7 +10,7 @@ namespace VeldaNo.Views.DetailViews {
     
     public partial class ClaimsPage : BaseContentPage {
         
-        private sealed partial class ClaimCellTemplate {
+        private sealed partial class ItemTemplateLoader {
             
             /// <summary>
             /// Builds a fresh ViewCell on every call, so no view is shared between rows. Each card

@@ -22,6 +22,9 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 InitializeComponent();
+                // The month header and the claim card are built in code by their loaders.
+                claimsList.GroupHeaderTemplate = header = new DataTemplate(new MonthHeaderTemplate { root = this }.LoadDataTemplate);
+                claimsList.ItemTemplate = itemList = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
 
                 _navigationPageItem = new PageModel { Title = Helpers.StringHelper._claimsPageTitle, TargetType = typeof(ClaimsPage) };
                 // Keeps at most one claims entry in the back-navigation list and moves it to the

@@ -6,37 +6,12 @@ namespace VeldaNo.Views.DetailViews {
     using Xamarin.Forms.Xaml;
     using Xamarin.Forms.Xaml.Diagnostics;
     using VeldaNo.Resx;
-    using VeldaNo.Utilities;
     
     
-    public partial class ClaimsPage : global::VeldaNo.Views.DetailViews.BaseContentPage {
+    public partial class ClaimsPage : global::VeldaNo.Views.BaseContentPage {
         
-        private void __InitComponentRuntime() {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ClaimsPage));
-            this.PageReference = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.Views.DetailViews.BaseContentPage>(this, "PageReference");
-            this.viewmodel = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.ViewModels.DetailViews.ClaimsViewModel>(this, "viewmodel");
-            this.stackGradient = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.GradientColorStack>(this, "stackGradient");
-            this.pickerEnrollee = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentPicker>(this, "pickerEnrollee");
-            this.btnClaimFilters = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.ColoredButtonBorder>(this, "btnClaimFilters");
-            this.lblNoRecordsFound = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblNoRecordsFound");
-            this.claimsList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "claimsList");
-            this.header = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.DataTemplate>(this, "header");
-            this.itemList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.DataTemplate>(this, "itemList");
-            this.viewFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ScrollView>(this, "viewFilter");
-            this.stackGradientViewFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.GradientColorStack>(this, "stackGradientViewFilter");
-            this.btnCloseFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.ColoredButtonBorder>(this, "btnCloseFilter");
-            this.pickerEnrolleeFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentPicker>(this, "pickerEnrolleeFilter");
-            this.datepickerFrom = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentDatePicker>(this, "datepickerFrom");
-            this.datepickerTo = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentDatePicker>(this, "datepickerTo");
-            this.dpPaidDateMin = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentDatePicker>(this, "dpPaidDateMin");
-            this.dpPaidDateMax = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentDatePicker>(this, "dpPaidDateMax");
-            this.pickerClaimType = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentPicker>(this, "pickerClaimType");
-            this.entryClaimNumber = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentEntry>(this, "entryClaimNumber");
-            this.btnDisplayClaimNumber = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentButton>(this, "btnDisplayClaimNumber");
-            this.btnDisplayTotalBilled = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.TransparentButton>(this, "btnDisplayTotalBilled");
-            this.btnApplyFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.ColoredButtonBorder>(this, "btnApplyFilter");
-            this.btnCancelFilter = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::VeldaNo.CustomControls.ColoredButtonBorder>(this, "btnCancelFilter");
-        }
+        private global::Xamarin.Forms.DataTemplate header;
+        private global::Xamarin.Forms.DataTemplate itemList;
         
         private sealed class MonthHeaderTemplate {
             internal ClaimsPage root;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CleverRxPage : BaseContentPage
     {
         /// <summary>

@@ -5,6 +5,23 @@ using VeldaNo.ViewModels.DetailViews;
 
 namespace VeldaNo.Views.DetailViews {
     public partial class CleverRxPage : VeldaNo.Views.BaseContentPage {
+        private GradientColorStack stackGradient;
+        private BorderedFrame frameBrandName;
+        private BorderedFrame frameZipCode;
+        private BorderedFrame frameSearchButton;
+        private TransparentEntry entryBrandName;
+        private TransparentEntry entryZipCode;
+        private TransparentButton btnSearch;
+        private Label lblResultText;
+        private Label lblOutput;
+        private StackLayout searchResultLayout;
+        private Picker DrugNamePicker;
+        private Picker DrugFormPicker;
+        private Picker StrengthPicker;
+        private Picker QuantityPicker;
+        private StackLayout CleverRXPriceResults;
+        private StackLayout PharmacyList;
+
         /// <summary>
         /// Builds the whole page tree in code; resource keys must match names used elsewhere.
         /// </summary>
@@ -286,12 +303,7 @@ namespace VeldaNo.Views.DetailViews {
                 VerticalOptions = LayoutOptions.Center
             };
             PharmacyList.SetBinding(BindableLayout.ItemsSourceProperty, "CleverRXDrugPrices");
-            var pharmacyTemplateLoader = new bf { root = this };
-            var pharmacyTemplate = new DataTemplate(pharmacyTemplateLoader.LoadDataTemplate);
-            pharmacyTemplateLoader.parentValues = new object[] {
-                pharmacyTemplate, PharmacyList, CleverRXPriceResults, bottomLayout,
-                contentLayout, rootLayout, scrollbarView, templateView, this
-            };
+            var pharmacyTemplate = new DataTemplate(LoadDataTemplate);
             BindableLayout.SetItemTemplate(PharmacyList, pharmacyTemplate);
             CleverRXPriceResults.Children.Add(PharmacyList);
             bottomLayout.Children.Add(CleverRXPriceResults);

@@ -8,9 +8,21 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : BaseContentPage
     {
+        private StackLayout scrollView;
+        private GradientColorStack stackGradient;
+        private Label lblFullName;
+        private Grid gridMessage;
+        private StackLayout layoutMessage;
+        private FixedFontSizeLabel lblMessage;
+        private Button btnHideMessage;
+        private Label lblMemberID;
+        private Label lblGroupNumber;
+        private CollectionView dashboardMenu;
+        private StackLayout aiLayout;
+        private ActivityIndicator ai;
+
         /// <summary>
         /// Builds the page in code; later-created views read the styles through Resources, so the
         /// dictionary must be assigned first.

@@ -8,9 +8,11 @@ namespace VeldaNo.Views.DetailViews
         /// Builds one menu entry of the dashboard list; each call creates a fresh view tree, so
         /// entries never share controls.
         /// </summary>
-        private sealed class MenuItemTemplate
+        private sealed class MenuItemTemplateLoader
         {
             internal DashboardPage root;
+            // The template and the views above it, kept by the page that builds them.
+            internal object[] parentValues;
 
             internal object LoadDataTemplate()
             {

@@ -5,13 +5,10 @@ using VeldaNo.ViewModels.DetailViews;
 
 namespace VeldaNo.Views.DetailViews
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GoodRxPage : BaseContentPage
 	{
-		public GoodRxPage()
+		private void SetPharmacyListTemplate()
 		{
-			InitializeComponent();
-
 			// The template factory runs once per realized cell, so each row gets its own labels,
 			// button and Clicked subscription.
 			cheapPharmacylist.ItemTemplate = new DataTemplate(() =>

@@ -1,6 +1,5 @@
 using System;
 using VeldaNo.ViewModels.DetailViews;
-using VeldaNo.ViewModels.HouseViews;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -8,25 +7,6 @@ namespace VeldaNo.Views.DetailViews
 {
     public partial class GoodRxPage : BaseContentPage
     {
-        public GoodRxPage(ZENRAVIAPrice price = null)
-        {
-            InitializeComponent();
-            // The view model is created here, so the cast in the coupon handler holds only while
-            // nothing replaces this binding context.
-            this.BindingContext = new GoodRxPageViewModel();
-            // With no price passed, SelectedItem keeps whatever default the view model gives it.
-            if(price != null)
-                ((GoodRxPageViewModel)this.BindingContext).SelectedItem = price;
-        }
-
-        void BtnCoupon_Clicked(object sender, EventArgs e)
-        {
-            // CommandParameter is bound to the whole row item, so this yields the row's price; any
-            // other type gives null and the click is ignored.
-            var price = ((Button)sender).CommandParameter as ZENRAVIAPrice;
-            if (price != null)
-                ((GoodRxPageViewModel)this.BindingContext).BtnCoupon_ClickedCommand.Execute(price);
-        }
         protected override bool OnBackButtonPressed()
         {
             return base.OnBackButtonPressed();

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using VeldaNo.DataStore.PostData;
-using VeldaNo.DataStore.Remote;
 using VeldaNo.ViewModels.DetailViews;
 using VeldaNo.Helpers;
 using System.Diagnostics.Contracts;
@@ -26,6 +24,7 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 InitializeComponent();
+                SetPharmacyListTemplate();
                 App._currentPage = typeof(GoodRxPage);
                 PageTitle = StringHelper._RxComparisionToolPageTitle;
 

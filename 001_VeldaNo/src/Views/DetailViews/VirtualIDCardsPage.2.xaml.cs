@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VirtualIDCardsPage : BaseContentPage
     {
         /// <summary>
@@ -270,10 +269,10 @@ namespace VeldaNo.Views.DetailViews
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
                 Margin = new Thickness(0),
-                ItemTemplate = new DataTemplate(LoadIDCardTemplate)
+                ItemTemplate = CreateIDCardTemplate()
             };
             idcardList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "IDCard");
-            idcardList.SetBinding(VisualElement.IsVisibleProperty, "isImageVisible");
+            idcardList.SetBinding(VisualElement.IsVisibleProperty, "IsImageVisible");
             IDCardMainPage.Children.Add(idcardList);
 
             mainGrid.Children.Add(IDCardMainPage);

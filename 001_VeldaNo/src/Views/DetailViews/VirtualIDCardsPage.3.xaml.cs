@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VirtualIDCardsPage : BaseContentPage
     {      
 

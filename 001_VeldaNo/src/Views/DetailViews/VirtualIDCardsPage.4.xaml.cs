@@ -12,7 +12,6 @@ using VeldaNo.Services;
 
 namespace VeldaNo.Views.DetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VirtualIDCardsPage : BaseContentPage
     {
         #region Templates

@@ -127,6 +127,19 @@ namespace VeldaNo.Views.DetailViews
             }
         }
 
+        private Task<bool> OpenConfirmationDialog(string title, string message, string cancel, string ok)
+        {
+            return DisplayAlert(title, message, ok, cancel);
+        }
+
+        private Task RefreshIDCards()
+        {
+            // A new view model fetches the member's cards again and shows them front side up.
+            _viewModelInstance = new VirtualIDCardsViewModel(this);
+            BindingContext = _viewModelInstance;
+            return Task.CompletedTask;
+        }
+
         private async Task<string> OpenEmailInputDialog()
         {
             string result = string.Empty;
@@ -146,12 +159,11 @@ namespace VeldaNo.Views.DetailViews
                     ((TextInputView)sender).IsValidationLabelVisible = true;
                 }
             };
-            // Cancel completes with whatever text was entered, possibly empty or null. Callers
-            // skip the request in that case.
+            // Cancel completes with no text, whatever was typed, so callers skip the request.
             inputView.CancelButtonEventHandler += (sender, obj) =>
             {
                 ((TextInputView)sender).IsValidationLabelVisible = false;
-                popup.PageClosedTaskCompletionSource.SetResult(((TextInputView)sender).TextInputResult);
+                popup.PageClosedTaskCompletionSource.SetResult(null);
             };
             await PopupNavigation.PushAsync(popup);
             // Waits until a button handler sets the result; the popup is popped only afterwards.
@@ -180,7 +192,7 @@ namespace VeldaNo.Views.DetailViews
             inputView.CancelButtonEventHandler += (sender, obj) =>
             {
                 ((TextInputView)sender).IsValidationLabelVisible = false;
-                popup.PageClosedTaskCompletionSource.SetResult(((TextInputView)sender).TextInputResult);
+                popup.PageClosedTaskCompletionSource.SetResult(null);
             };
             await PopupNavigation.PushAsync(popup);
             result = await popup.PageClosedTask;
@@ -419,16 +431,17 @@ namespace VeldaNo.Views.DetailViews
                     await _viewModelInstance.BackFaceApiCAllAsync(identifier, memberNumber);
                     // The identifier must match a card in IDCard, or FirstOrDefault returns null
                     // and the property read throws into the catch below.
-                    if (_viewModelInstance.IDCard.Where(m => m.Identifier == identifier).FirstOrDefault().ImageFace == ImageFace.BackFace)
+                    if (_viewModelInstance.IDCard.Where(m => m.Identifier == identifier && m.MemberNumber == memberNumber).FirstOrDefault().ImageFace == ImageFace.BackFace)
                     {
                         // The stored face is toggled before the image changes, so the model
                         // records which side is now shown.
-                        _viewModelInstance.IDCard.Where(m => m.Identifier == identifier).FirstOrDefault().ImageFace = ImageFace.FrontFace;
+                        _viewModelInstance.IDCard.Where(m => m.Identifier == identifier && m.MemberNumber == memberNumber).FirstOrDefault().ImageFace = ImageFace.FrontFace;
                         ImageSource frontdata = _viewModelInstance.GetTargetImageSource(identifier, ImageFace.FrontFace, memberNumber);
                         if (frontdata != null)
                         {
                             await ((Image)view).RotateYTo(360);
                             ((Image)view).Source = frontdata;
+                            ((Image)view).IsVisible = true;
                         }
                         else
                         {
@@ -440,12 +453,13 @@ namespace VeldaNo.Views.DetailViews
                     }
                     else
                     {
-                        _viewModelInstance.IDCard.Where(m => m.Identifier == identifier).FirstOrDefault().ImageFace = ImageFace.BackFace;
+                        _viewModelInstance.IDCard.Where(m => m.Identifier == identifier && m.MemberNumber == memberNumber).FirstOrDefault().ImageFace = ImageFace.BackFace;
                         ImageSource backdata = _viewModelInstance.GetTargetImageSource(identifier, ImageFace.BackFace, memberNumber);
                         if (backdata != null)
                         {
                             await ((Image)view).RotateYTo(360);
                             ((Image)view).Source = backdata;
+                            ((Image)view).IsVisible = true;
 
                         }
                         else

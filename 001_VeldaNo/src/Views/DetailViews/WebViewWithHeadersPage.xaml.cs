@@ -12,7 +12,6 @@ using Xam.Plugin.WebView.Abstractions.Enumerations;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static VeldaNo.Helpers.StaticLogger;
 
 namespace VeldaNo.Views.DetailViews
 {

@@ -9,7 +9,6 @@ using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Xamarin.Essentials.Platform;
 namespace VeldaNo.Views.MasterDetail
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

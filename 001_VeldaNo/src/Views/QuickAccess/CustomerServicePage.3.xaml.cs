@@ -10,9 +10,16 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.QuickAccess
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerServicePage : BaseContentPage
     {
+        private GradientColorStack stackGradient;
+        private Label lblMemberID;
+        private ListView searchlist;
+        private StackLayout topStackLayout;
+        private CurvedButton btnCallNow;
+        private TransparentEntry entrySearch;
+        private Label NoRecordsMsg;
+
         /// <summary>
         /// Builds the page in code; styles use Brand.Colors bindings, so colours follow the page's
         /// binding context.
@@ -291,7 +298,7 @@ namespace VeldaNo.Views.QuickAccess
             headerStack.Children.Add(NoRecordsMsg);
 
             searchlist.Header = headerStack;
-            searchlist.ItemTemplate = new DataTemplate(LoadItemTemplate);
+            searchlist.ItemTemplate = CreateQuestionTemplate();
 
             mainStack.Children.Add(searchlist);
             contentView.Content = mainStack;

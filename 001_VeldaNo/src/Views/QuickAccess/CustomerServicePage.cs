@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using VeldaNo.CustomControls;
 using VeldaNo.Helpers;
 using VeldaNo.ViewModels.QuickAccess;

@@ -1,4 +1,3 @@
-using FAB.Forms;
 using VeldaNo.Interfaces;
 using VeldaNo.Models;
 using VeldaNo.Services;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.QuickAccess
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyBenefitsMembersPage : BaseContentPage
     {
         private DataTemplate CreateMemberItemTemplate()

@@ -18,10 +18,16 @@ namespace VeldaNo.Views.QuickAccess
         public MyBenefitsMembersPage()
         {
             InitializeComponent();
+            // The lists show what MyBenefitsViewModel loads: members with their plans, and plan
+            // documents that open as PDFs.
+            membersList.GroupHeaderTemplate = CreateMemberItemTemplate();
+            membersList.ItemTemplate = CreateBenefitItemTemplate();
+            plansList.GroupHeaderTemplate = new DataTemplate(CreatePlanItemView);
+            plansList.ItemTemplate = new DataTemplate(Load);
             PageTitle = StringHelper._myBenefitsPageTitle;
             App._currentPage = typeof(MyBenefitsMembersPage);
             membersList.SelectionChanged += MembersList_ItemTapped;
-            plansList.SelectionChanged += PlansList_ItemTapped;
+            plansList.SelectionChanged += Handle_SelectionChangedAsync;
             MasterDetail.MasterDetPage.MDPage.IsPresented = false;
             _viewModelInstance = new MyBenefitsViewModel(this);
             BindingContext = _viewModelInstance;

@@ -1,6 +1,5 @@
 using VeldaNo.Helpers;
 using VeldaNo.Interfaces;
-using VeldaNo.Models.Contract_Services;
 using VeldaNo.ViewModels.QuickAccess;
 using System;
 using Xamarin.Essentials;
@@ -12,7 +11,7 @@ namespace VeldaNo.Views.QuickAccess
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : BaseContentPage
     {
-        static Plugin.Settings.Abstractions.ISettings AppSettings => Plugin.Settings.CrossSettings.Current;
+        static global::Plugin.Settings.Abstractions.ISettings AppSettings => global::Plugin.Settings.CrossSettings.Current;
         
         bool itemSelected = false;        
         bool isLoggingOut;

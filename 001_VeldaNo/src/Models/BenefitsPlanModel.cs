@@ -1,0 +1,7 @@
+namespace VeldaNo.Models
+{
+    public class BenefitsPlanModel
+    {
+        public string PlanType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VeldaNo.Models
+{
+    public class ClaimTypesModel
+    {
+        public string ClaimName { get; set; }
+    }
+}

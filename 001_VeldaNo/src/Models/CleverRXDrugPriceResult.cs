@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace VeldaNo.Models
+{
+    public class CleverRXDrugPriceResult
+    {
+        public List<Price> prices { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace VeldaNo.Models
+{
+    public class CleverRxDrugSearchResult
+    {
+        public List<string> results { get; set; }
+    }
+}

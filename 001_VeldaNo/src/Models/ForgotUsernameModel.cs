@@ -1,0 +1,7 @@
+namespace VeldaNo.Models
+{
+    public class ForgotUsernameModel
+    {
+        public string Email { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace VeldaNo.Models
+{
+    public class GoodRxModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VeldaNo.Models
+{
+    public class PlaceGeometry
+    {
+        public PlaceLocation Location { get; set; }
+    }
+}
