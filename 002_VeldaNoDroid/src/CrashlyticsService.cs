@@ -1,6 +1,8 @@
 using Firebase.Crashlytics;
 using VeldaNo.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(VeldaNo.Droid.CrashlyticsService))]
+
 namespace VeldaNo.Droid
 {
     public class CrashlyticsService : ICrashlyticsService

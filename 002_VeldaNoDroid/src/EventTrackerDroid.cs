@@ -4,6 +4,8 @@ using Firebase.Analytics;
 using VeldaNo.Interfaces;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(VeldaNo.Droid.EventTrackerDroid))]
+
 namespace VeldaNo.Droid
 {
     public class EventTrackerDroid : IEventTracker

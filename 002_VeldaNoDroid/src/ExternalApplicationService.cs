@@ -4,6 +4,9 @@ using Android.Content;
 using VeldaNo.Helpers;
 using VeldaNo.Interfaces;
 using Xamarin.Forms;
+using Application = Android.App.Application;
+
+[assembly: Xamarin.Forms.Dependency(typeof(VeldaNo.Droid.ExternalApplicationService))]
 
 namespace VeldaNo.Droid
 {

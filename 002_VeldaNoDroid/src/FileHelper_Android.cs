@@ -6,6 +6,8 @@ using Android.Provider;
 using Xamarin.Forms;
 using VeldaNo.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(VeldaNo.Droid.FileHelper_Android))]
+
 namespace VeldaNo.Droid
 {
     class FileHelper_Android : IFileHelper

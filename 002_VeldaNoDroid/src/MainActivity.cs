@@ -26,18 +26,14 @@ using System.Runtime.CompilerServices;
 using VeldaNo.Plugin;
 using System.Text;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using Rg.Plugins.Popup.Extensions;
 using Firebase;
 using Firebase.Crashlytics;
 using Firebase.Analytics;
 using Xamarin.Forms.PlatformConfiguration;
-using Android.Text.Format;
-using Android.Security;
 using Application = Android.App.Application;
 using Android.Net;
 using Android.Util;
 using AndroidX.Core.App;
-using AndroidX.Core.Content;
 
 namespace VeldaNo.Droid
 {
@@ -94,6 +90,7 @@ namespace VeldaNo.Droid
 
             // Icon for local notifications, including those shown by ScheduledAlarmHandler.
             LocalNotificationsImplementation.NotificationIconId = Resource.Drawable.ic_notification;
+            LocalNotifications.Current = new LocalNotificationsImplementation();
             #endregion
 
 
@@ -114,6 +111,8 @@ namespace VeldaNo.Droid
             // Forms must be initialised before LoadApplication.
             Xamarin.Forms.Forms.Init(this, bundle);
 
+            DependencyService.RegisterSingleton<IService>(this);
+
             bool isConfigured = AppCenter.Configured;
 
             LoadApplication(new App());
@@ -125,9 +124,9 @@ namespace VeldaNo.Droid
                 typeof(Crashes));
 
             // App-specific external directory. The value is null when external storage is
-            // unavailable, and it is stored as a Java.IO.File, not a string.
+            // unavailable; its path is stored, as Properties can only save plain values.
             var imgPath = GetExternalFilesDir("DirectoryDownloads");
-            Xamarin.Forms.Application.Current.Properties["imagePath"] = imgPath;
+            Xamarin.Forms.Application.Current.Properties["imagePath"] = imgPath?.AbsolutePath;
 
             Context context = Android.App.Application.Context;
 

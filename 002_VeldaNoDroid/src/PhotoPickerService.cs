@@ -10,6 +10,8 @@ using Uri = Android.Net.Uri;
 using System.IO;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(VeldaNo.Droid.PhotoPickerService))]
+
 namespace VeldaNo.Droid
 {
     public class PhotoPickerService : IPhotoPickerService
