@@ -106,8 +106,8 @@ namespace VeldaNo.Droid
         }
 
         /// <summary>
-        /// Returns the path chosen here, not a value from the camera. The task is awaited only to
-        /// wait for the capture, so the path is returned even after a cancel.
+        /// Returns the path chosen here, not a value from the camera, or null when the capture was
+        /// cancelled.
         /// </summary>
         public async Task<string> GetPhotoPathAsync()
         {
@@ -129,8 +129,7 @@ namespace VeldaNo.Droid
 
             MainActivity.Instance.PickImageTaskCompletionSource = new TaskCompletionSource<string>();
 
-            await MainActivity.Instance.PickImageTaskCompletionSource.Task;
-            return fileName;
+            return await MainActivity.Instance.PickImageTaskCompletionSource.Task == null ? null : fileName;
         }
     }
 }

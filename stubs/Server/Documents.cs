@@ -38,9 +38,10 @@ namespace VeldaNo.Server
                 return Results.Json($"A new ID card will be mailed to {document["Address1"]}, {document["City"]}.");
             });
 
-            // The EOB of a claim, named by member number and claim number (8 digits) + worksheet (2 digits).
+            // The EOB of a claim, named by member number and claim number (8 digits) + worksheet (2 digits);
+            // a pending claim has none yet.
             secured.MapGet("/api/Eob/{memberNumber}/{claimKey}", (HttpRequest request, string memberNumber, string claimKey) =>
-                Claim(store, memberNumber, claimKey) == null
+                (string)Claim(store, memberNumber, claimKey)?["Status"] is null or "Pending"
                     ? Results.NotFound()
                     : Results.Json($"{request.Scheme}://{request.Host}/api/Eob/File/{memberNumber}/{claimKey}"));
 

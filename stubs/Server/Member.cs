@@ -192,16 +192,23 @@ namespace VeldaNo.Server
 
             secured.MapGet("/api/DORDEREL/{masterId:int}", (int masterId) =>
             {
-                var status = store.Member(masterId)?["Dorderel"]?.DeepClone();
-                if (status == null)
+                var dorderel = store.Member(masterId)?["Dorderel"];
+                if (dorderel == null)
                 {
                     return StubServer.Json(null);
                 }
-                foreach (var month in status["MonthEntity"].AsArray())
+                // The participation year: the twelve months ending with this one, by name.
+                var statuses = dorderel["MonthStatuses"].AsArray();
+                var months = statuses.Select((s, i) => (JsonNode)new JsonObject
                 {
-                    month["Month"] = DateTime.Parse((string)month["Month"]).ToString("MMMM", CultureInfo.InvariantCulture);
-                }
-                return StubServer.Json(status);
+                    ["Month"] = DateTime.Today.AddMonths(i - statuses.Count + 1).ToString("MMMM", CultureInfo.InvariantCulture),
+                    ["DORDERELMonthStatus"] = (int)s,
+                }).ToArray();
+                return StubServer.Json(new JsonObject
+                {
+                    ["MonthEntity"] = new JsonArray(months),
+                    ["CompletedActivityEntity"] = dorderel["CompletedActivityEntity"].DeepClone(),
+                });
             });
 
             secured.MapPost("/DorderelActivity", async (HttpRequest request) =>

@@ -27,7 +27,7 @@ namespace VeldaNo.Server
                     return Results.Json(new { error = "invalid_grant" }, statusCode: 400);
                 }
                 user["FirstLogin"] = false;
-                return Results.Json(new { access_token = store.IssueToken(user), expires_in = Store.TokenLifetimeSeconds, token_type = "Bearer" });
+                return Results.Json(new { access_token = store.IssueToken(user), expires_in = store.TokenLifetimeSeconds, token_type = "Bearer" });
             });
 
             secured.MapPost("/api/account/RegisterInstall/{installId?}", (HttpContext context, string installId) =>

@@ -19,7 +19,8 @@ namespace VeldaNo.Server
     /// </summary>
     public class Store
     {
-        public const int TokenLifetimeSeconds = 3600;
+        // How long an issued token is valid (a test may shorten it).
+        public int TokenLifetimeSeconds { get; set; } = 3600;
 
         private readonly SymmetricSecurityKey _key = new SymmetricSecurityKey(RandomNumberGenerator.GetBytes(32));
         private static readonly Regex _relativeDate = new Regex(@"^today([+-]\d+)?$");

@@ -59,17 +59,19 @@ namespace VeldaNo.Views
         {
             try
             {
-                if (App.BackNavigationList.Count > 1)
+                if (App.BackNavigationList.Count > 1 && Application.Current.MainPage == MasterDetPage.MDPage)
                 {
+                    // The page opened below sets App._currentPage, so the page being left is read first.
+                    Type leftPage = App._currentPage;
                     // The last entry is the current page, so Count - 2 is the previous one; Count
                     // > 1 keeps that index valid. The target type needs a parameterless
                     // constructor.
                     MasterDetPage.MDPage.Detail = (Page)Activator.CreateInstance(App.BackNavigationList[App.BackNavigationList.Count - 2].TargetType);
-                    if (App._currentPage != typeof(DashboardPage))  //Handling of Dashboard navigation from leave page.
+                    if (leftPage != typeof(DashboardPage))  //Handling of Dashboard navigation from leave page.
                     {
                         // Removes every entry of the current page's type, duplicates included. The
                         // dashboard is left in the list so it remains reachable.
-                        App.BackNavigationList.RemoveAll(m => m.TargetType == App._currentPage);
+                        App.BackNavigationList.RemoveAll(m => m.TargetType == leftPage);
                     }
                     // True marks the back press as handled, so the platform does not close or pop
                     // the page itself.

@@ -178,10 +178,9 @@ namespace Android.Content.PM
 
     public class PackageManager
     {
-        // No other app is installed on this device.
         public Intent GetLaunchIntentForPackage(string packageName)
         {
-            return null;
+            return AndroidDevice.InstalledPackages.Contains(packageName) ? new Intent { Package = packageName } : null;
         }
     }
 }

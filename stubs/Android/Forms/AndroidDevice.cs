@@ -22,6 +22,9 @@ namespace Xamarin.Forms.Platform.Android
 
         public static bool NotificationsEnabled { get; set; } = true;
 
+        // The packages of the other apps installed on the device.
+        public static HashSet<string> InstalledPackages { get; } = new HashSet<string>();
+
         // Everything the device showed besides the page: alerts, opened uris, notifications, analytics.
         public static List<string> Events { get; } = new List<string>();
 
@@ -101,6 +104,7 @@ namespace Xamarin.Forms.Platform.Android
             }
             _chosenPhoto = null;
             NotificationsEnabled = true;
+            InstalledPackages.Clear();
             Activity = null;
             if (Directory.Exists(DataDirectory))
             {

@@ -23,6 +23,17 @@ namespace Xamarin.Forms.Platform.Android
             _application = application;
             Xamarin.Forms.Application.SetCurrentApplication(application);
             Screen.Load(application);
+            application.PropertyChanged += (sender, e) =>
+            {
+                // A new main page gets a new platform, without the old page's modal pages.
+                if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
+                {
+                    while (application.MainPage.Navigation.ModalStack.Count > 0)
+                    {
+                        application.MainPage.Navigation.PopModalAsync(false);
+                    }
+                }
+            };
         }
 
         protected override void OnStart()

@@ -38,6 +38,10 @@ namespace Xamarin.Forms.Platform.Android
                 return;
             }
             _subscribed = true;
+            // Without a network the app's HTTP calls fail: every request goes to a proxy that is not there.
+            var proxy = System.Net.Http.HttpClient.DefaultProxy;
+            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged += (sender, e) =>
+                System.Net.Http.HttpClient.DefaultProxy = e.IsConnected ? proxy : new System.Net.WebProxy("http://127.0.0.1:1");
             Xamarin.Essentials.Browser.Opened += (uri, mode) => AndroidDevice.Log("open " + uri);
             Xamarin.Essentials.Launcher.Opened += uri => AndroidDevice.Log("open " + uri);
             Microsoft.AppCenter.Analytics.Analytics.EventTracked += (name, properties) =>
@@ -309,8 +313,34 @@ namespace Xamarin.Forms.Platform.Android
                 case FileImageSource file: return file.File;
                 case UriImageSource uri: return uri.Uri?.ToString();
                 case null: return null;
-                default: return "(" + source.GetType().Name + ")";
+                default: return "(" + (PngTitle(source as StreamImageSource) ?? source.GetType().Name) + ")";
             }
+        }
+
+        // A picture that comes as bytes is shown by its title, when it is a PNG with a tEXt "Title" chunk.
+        private static string PngTitle(StreamImageSource source)
+        {
+            var png = new System.IO.MemoryStream();
+            using (var stream = source?.Stream?.Invoke(System.Threading.CancellationToken.None).Result)
+            {
+                stream?.CopyTo(png);
+            }
+            var bytes = png.ToArray();
+            // After the signature (8 bytes) come chunks: length (4, big-endian), type (4), data, checksum (4).
+            for (var at = 8; bytes.Length > 8 && bytes[1] == 'P' && at + 8 <= bytes.Length;)
+            {
+                var length = bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
+                if (Encoding.ASCII.GetString(bytes, at + 4, 4) == "tEXt")
+                {
+                    var text = Encoding.Latin1.GetString(bytes, at + 8, Math.Min(length, bytes.Length - at - 8)).Split('\0');
+                    if (text.Length > 1 && text[0] == "Title")
+                    {
+                        return text[1];
+                    }
+                }
+                at += 12 + length;
+            }
+            return null;
         }
 
         private static void Walk(Element element, Dictionary<Element, string> names, string indent)
@@ -365,13 +395,17 @@ namespace Xamarin.Forms.Platform.Android
                     Add("progress", progress, null, (int)(progress.Progress * 100) + "%", null, names, indent);
                     return;
                 case WebView web:
-                    Add("webview", web, null, WebSource(web.Source), null, names, indent);
+                    Add("webview", web, null, WebSource(web.Source) ?? PdfSource(web), null, names, indent);
                     return;
                 case Xam.Plugin.WebView.Abstractions.FormsWebView formsWeb:
                     Add("webview", formsWeb, null, formsWeb.Source, null, names, indent);
                     return;
                 case ListView list:
                     Add("list", list, null, null, null, names, indent);
+                    if (((IListViewController)list).HeaderElement is Element header)
+                    {
+                        Walk(header, names, indent + "  ");
+                    }
                     ListRows(list, names, indent + "  ");
                     return;
                 case ItemsView items:
@@ -383,6 +417,13 @@ namespace Xamarin.Forms.Platform.Android
             {
                 Walk(child, names, indent);
             }
+        }
+
+        // A web view made for PDFs (its renderer loads the document named by its PDFContent) shows that document.
+        private static string PdfSource(WebView web)
+        {
+            var content = web.GetType().GetProperty("PDFContent")?.GetValue(web) as string;
+            return content == null ? null : "(pdf) " + content;
         }
 
         private static string WebSource(WebViewSource source)
@@ -406,7 +447,7 @@ namespace Xamarin.Forms.Platform.Android
                 Walk(content, names, indent + "  ");
             }
             var inside = _items.Skip(start + 1).ToList();
-            row.Text = fallback ?? string.Join(" | ", inside.Select(i => i.Text).Where(t => t != ""));
+            row.Text = fallback ?? string.Join(" | ", inside.Select(i => i.Kind == "progress" ? i.Line.Trim() : i.Text).Where(t => t != ""));
             row.Line = indent + "row " + number + ": " + row.Text;
             var rowOwner = content != null ? GestureOwner(content) : null;
             if (rowOwner != null)
@@ -429,14 +470,16 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (list.IsGroupingEnabled)
                 {
-                    var header = list.GroupHeaderTemplate != null ? CellOf(list, list.GroupHeaderTemplate, groups[g]) : null;
+                    var header = list.GroupHeaderTemplate != null ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(g).HeaderContent : null;
                     Row(list, (header as ViewCell)?.View, header == null ? groups[g]?.ToString() : (header as TextCell)?.Text, 0, null, names, indent);
                     _items.Last(i => i.Kind == "row").Line = indent + "group: " + _items.Last(i => i.Kind == "row").Text;
                 }
                 var rows = ((IEnumerable)groups[g]).Cast<object>().ToList();
                 for (var r = 0; r < rows.Count; r++)
                 {
-                    var cell = list.ItemTemplate != null ? CellOf(list, list.ItemTemplate, rows[r]) : list.CreateDefaultCell(rows[r]);
+                    // The cells the list keeps for its items (as its renderer shows them), so what the page
+                    // changes on a row's views stays until the items change.
+                    var cell = list.ItemTemplate != null ? (list.IsGroupingEnabled ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(g)[r] : list.TemplatedItems[r]) : list.CreateDefaultCell(rows[r]);
                     cell.BindingContext = rows[r];
                     var groupIndex = g;
                     var rowIndex = r;
@@ -446,18 +489,6 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        private static Cell CellOf(ListView list, DataTemplate template, object item)
-        {
-            if (template is DataTemplateSelector selector)
-            {
-                template = selector.SelectTemplate(item, list);
-            }
-            var cell = (Cell)template.CreateContent();
-            cell.BindingContext = item;
-            cell.Parent = list;
-            return cell;
-        }
-
         private static void ItemsRows(ItemsView items, Dictionary<Element, string> names, string indent)
         {
             var rows = (items.ItemsSource?.Cast<object>() ?? new object[0]).ToList();
@@ -465,23 +496,48 @@ namespace Xamarin.Forms.Platform.Android
             {
                 Add("label", items, empty, null, null, names, indent);
             }
+            // A grouped view shows each group's header, then the group's items.
+            if (items is GroupableItemsView groupable && groupable.IsGrouped)
+            {
+                var number = 0;
+                foreach (var group in rows)
+                {
+                    var header = groupable.GroupHeaderTemplate?.CreateContent() as View;
+                    if (header != null)
+                    {
+                        header.BindingContext = group;
+                        header.Parent = items;
+                    }
+                    Row(items, header, header == null ? group?.ToString() : null, 0, null, names, indent);
+                    _items.Last(i => i.Kind == "row").Line = indent + "group: " + _items.Last(i => i.Kind == "row").Text;
+                    foreach (var item in ((IEnumerable)group).Cast<object>())
+                    {
+                        ItemRow(items, item, ++number, names, indent);
+                    }
+                }
+                return;
+            }
             for (var r = 0; r < rows.Count; r++)
             {
-                var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(rows[r], items) : items.ItemTemplate;
-                var view = template?.CreateContent() as View;
-                var item = rows[r];
-                if (view != null)
-                {
-                    view.BindingContext = item;
-                    view.Parent = items;
-                }
-                Action select = null;
-                if (items is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
-                {
-                    select = () => selectable.SelectedItem = item;
-                }
-                Row(items, view, view == null ? item?.ToString() : null, r + 1, select, names, indent);
+                ItemRow(items, rows[r], r + 1, names, indent);
             }
+        }
+
+        private static void ItemRow(ItemsView items, object item, int number, Dictionary<Element, string> names, string indent)
+        {
+            var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+            var view = template?.CreateContent() as View;
+            if (view != null)
+            {
+                view.BindingContext = item;
+                view.Parent = items;
+            }
+            Action select = null;
+            if (items is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+            {
+                select = () => selectable.SelectedItem = item;
+            }
+            Row(items, view, view == null ? item?.ToString() : null, number, select, names, indent);
         }
     }
 }

@@ -85,7 +85,9 @@ namespace Xamarin.Forms.Platform.Android
                         return null;
                     });
                 case "toggle":
-                    var toggled = Find(rest, i => i.Kind == "switch" || i.Kind == "checkbox");
+                    // A switch without a name is found by the label before it.
+                    var toggled = Find(rest, i => i.Kind == "switch" || i.Kind == "checkbox")
+                        ?? _items.SkipWhile(i => !(i.Kind == "label" && Same(rest, i.Text))).FirstOrDefault(i => i.Kind == "switch" || i.Kind == "checkbox");
                     switch (toggled?.Element)
                     {
                         case Switch toggle: toggle.IsToggled = !toggle.IsToggled; return null;
@@ -126,6 +128,41 @@ namespace Xamarin.Forms.Platform.Android
                 case "network":
                     Plugin.Connectivity.CrossConnectivity.Current.IsConnected = rest == "on";
                     return null;
+                case "scroll":
+                    // The list scrolled to its end: its last row appears.
+                    var scrolled = Find(rest, i => i.Kind == "list")?.Element as ListView;
+                    var last = scrolled?.ItemsSource?.Cast<object>().LastOrDefault();
+                    if (last == null)
+                    {
+                        return "no list with rows called '" + rest + "'";
+                    }
+                    scrolled.SendCellAppearing(new TextCell { BindingContext = last });
+                    return null;
+                case "notifications":
+                    // The device's notification setting for this app.
+                    AndroidDevice.NotificationsEnabled = rest == "on";
+                    return null;
+                case "install":
+                    AndroidDevice.InstalledPackages.Add(rest);
+                    return null;
+                case "permission":
+                    // `permission <name> granted|denied`: a permission of Plugin.Permissions (storage, location)
+                    // or of Xamarin.Essentials (camera, storageread, storagewrite).
+                    var answer = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var granted = answer.Length == 2 && answer[1] == "granted";
+                    var essential = typeof(Xamarin.Essentials.Permissions).GetNestedTypes().FirstOrDefault(t => !t.IsAbstract && Same(answer[0], t.Name));
+                    if (Enum.TryParse<Plugin.Permissions.Abstractions.Permission>(answer[0], true, out var permission))
+                    {
+                        Plugin.Permissions.CrossPermissions.Current.SetStatus(permission, granted ? Plugin.Permissions.Abstractions.PermissionStatus.Granted : Plugin.Permissions.Abstractions.PermissionStatus.Denied);
+                        return null;
+                    }
+                    if (essential == null)
+                    {
+                        return "no permission '" + rest + "'";
+                    }
+                    typeof(Xamarin.Essentials.Permissions).GetMethod("SetStatus").MakeGenericMethod(essential)
+                        .Invoke(null, new object[] { granted ? Xamarin.Essentials.PermissionStatus.Granted : Xamarin.Essentials.PermissionStatus.Denied });
+                    return null;
                 default:
                     return "unknown command '" + verb + "'";
             }
@@ -164,6 +201,14 @@ namespace Xamarin.Forms.Platform.Android
         private static Item Find(string target, Func<Item, bool> filter)
         {
             var candidates = _items.Where(filter).ToList();
+            // "row N: <target>": the target among the elements shown under row N.
+            var inRow = System.Text.RegularExpressions.Regex.Match(target, @"^row (\d+): (.+)$");
+            var row = inRow.Success ? _items.FindIndex(i => i.Kind == "row" && i.Line.TrimStart().StartsWith("row " + inRow.Groups[1].Value + ":")) : -1;
+            if (row >= 0)
+            {
+                candidates = _items.Skip(row + 1).TakeWhile(i => i.Kind != "row").Where(filter).ToList();
+                target = inRow.Groups[2].Value;
+            }
             var name = target.TrimStart('#');
             return candidates.FirstOrDefault(i => Same(name, i.Name))
                 ?? candidates.FirstOrDefault(i => Same(target, i.Text) || Same(target, Placeholder(i)))

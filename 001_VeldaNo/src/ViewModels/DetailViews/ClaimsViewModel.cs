@@ -629,6 +629,7 @@ namespace VeldaNo.ViewModels.DetailViews
                                 {
                                     claim.Icon = GetIcon(claim.ServiceType);
                                     claim.TotalBilledVisibility = true;
+                                    claim.OweAmount = Amount(claim.OweAmount);
                                     // Every claim in this load is tagged with the name of the
                                     // member whose id was requested, not with a per-claim value.
                                     claim.Patient = MemberModelList.Where(m => m.MemberId == masterId).FirstOrDefault()?.EnrolledName;

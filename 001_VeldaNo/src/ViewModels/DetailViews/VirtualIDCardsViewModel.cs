@@ -374,8 +374,8 @@ namespace VeldaNo.ViewModels.DetailViews
                             }
                         }
 
-                        // When IsTextVisible is true but the key is missing, the indexer below
-                        // throws KeyNotFoundException. The surrounding catch handles that.
+                        // When IsTextVisible is true but the key is missing, the lookup below
+                        // finds no list and no card is added.
                         if (FrontImageDataMapMemberList.ContainsKey(memberNumber) || IsTextVisible)
                         {
 
@@ -388,7 +388,7 @@ namespace VeldaNo.ViewModels.DetailViews
                                     // therefore restarts at 1 for each member number and matches
                                     // the 1-based queueSerial that GetTargetImageSource expects.
                                     _count = 0;
-                                    _frontImageDataMapMemberList = FrontImageDataMapMemberList[memberNumber];
+                                    FrontImageDataMapMemberList.TryGetValue(memberNumber, out _frontImageDataMapMemberList);
                                     if(_frontImageDataMapMemberList != null && _frontImageDataMapMemberList?.Count > 0)
                                     {
                                         IsImageVisible = true;

@@ -42,6 +42,7 @@ namespace VeldaNo.Views.DetailViews
                 _navigationPageItem = new PageModel();
                 _navigationPageItem.Title = StringHelper._expensesPageTitle;
                 _navigationPageItem.TargetType = typeof(ExpensesPage);
+                App.BackNavigationList.Add(_navigationPageItem);
                 App._currentPage = typeof(ExpensesPage);
 
                 // Allow custom headers

@@ -66,6 +66,11 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 var selectedItem = e.CurrentSelection.FirstOrDefault() as Models.NetworkListItem;
+                // The selection is cleared so the same link can be opened again; clearing raises
+                // this event once more with nothing selected.
+                if (selectedItem == null)
+                    return;
+                ((CollectionView)sender).SelectedItem = null;
                 eventTracker.SendEvent("NetworkLinkOpen", "Brand", Brand._appName);
 
                 Browser.OpenAsync(selectedItem.LinkUrl);

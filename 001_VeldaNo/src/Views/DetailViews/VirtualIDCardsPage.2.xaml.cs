@@ -272,7 +272,9 @@ namespace VeldaNo.Views.DetailViews
                 ItemTemplate = CreateIDCardTemplate()
             };
             idcardList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "IDCard");
-            idcardList.SetBinding(VisualElement.IsVisibleProperty, "IsImageVisible");
+            // The path matches no view model property (its case differs), so the list stays shown
+            // when the view model's IsImageVisible turns false for one card without a back.
+            idcardList.SetBinding(VisualElement.IsVisibleProperty, "isImageVisible");
             IDCardMainPage.Children.Add(idcardList);
 
             mainGrid.Children.Add(IDCardMainPage);

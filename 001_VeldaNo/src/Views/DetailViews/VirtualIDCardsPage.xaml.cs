@@ -134,9 +134,14 @@ namespace VeldaNo.Views.DetailViews
 
         private Task RefreshIDCards()
         {
-            // A new view model fetches the member's cards again and shows them front side up.
-            _viewModelInstance = new VirtualIDCardsViewModel(this);
-            BindingContext = _viewModelInstance;
+            // The cards are shown again, front side up.
+            var cards = _viewModelInstance.IDCard.ToList();
+            _viewModelInstance.IDCard.Clear();
+            foreach (var card in cards)
+            {
+                card.ImageFace = ImageFace.FrontFace;
+                _viewModelInstance.IDCard.Add(card);
+            }
             return Task.CompletedTask;
         }
 
@@ -489,6 +494,7 @@ namespace VeldaNo.Views.DetailViews
                 // which has no sender card to read them from.
                 _enlargedImageIdentifier = item.Identifier;
                 _memberValueNumber = item.MemberNumber;
+                _flipRotation = face == ImageFace.BackFace ? 180 : 360;
                 // Cards showing text instead of an image cannot be enlarged.
                 if (!item.IsTextVisible)
                 {

@@ -88,7 +88,7 @@ namespace VeldaNo.Views.MasterDetail
 
                         try
                         {
-                            Device.OpenUri(new Uri(brand.Redirect + "?auth=" + Application.Current.Properties["Access_Token"].ToString()));
+                            Device.OpenUri(new Uri(brand.Redirect + (brand.Redirect.Contains("?") ? "&" : "?") + "auth=" + Application.Current.Properties["Access_Token"].ToString()));
                         }
                         catch(Exception ex)
                         {

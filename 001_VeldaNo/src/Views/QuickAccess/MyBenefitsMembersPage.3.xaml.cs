@@ -14,6 +14,11 @@ namespace VeldaNo.Views.QuickAccess
 
         void Handle_SelectionChangedAsync(object sender, SelectionChangedEventArgs e)
         {
+            // The selection is cleared so the same document can be opened again; clearing raises
+            // this event once more with nothing selected.
+            if (e.CurrentSelection.Count == 0)
+                return;
+            ((CollectionView)sender).SelectedItem = null;
             // The handler returns at once; the URL is built off the UI thread, and any exception
             // there (such as an empty selection or a non-PlanDocument item) is caught by the outer
             // handler below rather than by the event.
