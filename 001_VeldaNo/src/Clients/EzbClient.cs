@@ -109,9 +109,9 @@ namespace VeldaNo.Clients
             {
                 response = new List<PlanHeaderModel>();
                 MasterMemberModel memberDocument = GetMemberDocument(masterId);
-                // A plan counts as current when it has no term date (null or default DateTime) or
-                // ends today or later. Distinct compares PlanModel instances, so it only drops a
-                // plan that appears twice as the same object.
+                // A plan counts as current when it has no term date (default DateTime) or ends
+                // today or later. Distinct compares PlanModel instances, so it only drops a plan
+                // that appears twice as the same object.
                 var plans = memberDocument.Plan.Where(p => (p.TermDate.GetValueOrDefault() == default(DateTime) || (p.TermDate != default(DateTime) && p.TermDate >= DateTime.Now.Date))).Distinct().ToList();
 
                 foreach (PlanModel plan in plans)
