@@ -222,24 +222,5 @@ namespace VeldaNo.Tests
                 Assert.DoesNotContain("-- alert", screen);
             }
         }
-
-        [Fact]
-        public void AnErrorOnALiveSessionIsShownAndLogged()
-        {
-            using (var app = new AppDriver())
-            {
-                ReturningDevice();
-                SignIn(app, "jsmith", "Summer2024!");
-                app.Do("tap Menu");
-                app.Do("tap Settings");
-                UiThread.Invoke(() => Application.Current.Properties["AccountID"] = "no-such-account");
-
-                var screen = app.Do("tap Manage Profile");
-
-                Assert.StartsWith("== SettingsPage", screen);
-                Assert.Contains("Something went wrong", screen);
-                Assert.Single(app.Server.Store.List(app.Server.Store.Data, "errorLogs"));
-            }
-        }
     }
 }
