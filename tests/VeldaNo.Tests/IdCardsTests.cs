@@ -33,6 +33,10 @@ namespace VeldaNo.Tests
                 screen = app.Do("tap row 2: (VN1001001 card 2 front)");
                 Assert.Contains("image #imgEnlarged \"(VN1001001 card 2 front)\"", screen);
                 Assert.Contains("image #imgEnlarged \"(VN1001001 card 2 back)\"", app.Do("tap btnenlarge"));
+                // The enlarged image still looks up John's cards, which the switch drops: it shows no picture.
+                screen = app.Do("pick pickerEnrolleeFilter Eliza Smith");
+                Assert.Contains("row 1: New Card | Email | Fax | (VN1001002 card 1 front)", screen);
+                Assert.Contains("image #imgEnlarged\n", screen);
                 Assert.DoesNotContain("imgEnlarged", app.Do("tap Close"));
             }
         }

@@ -313,7 +313,15 @@ namespace Xamarin.Forms.Platform.Android
                 case FileImageSource file: return file.File;
                 case UriImageSource uri: return uri.Uri?.ToString();
                 case null: return null;
-                default: return "(" + (PngTitle(source as StreamImageSource) ?? source.GetType().Name) + ")";
+            }
+            try
+            {
+                return "(" + (PngTitle(source as StreamImageSource) ?? source.GetType().Name) + ")";
+            }
+            catch (Exception)
+            {
+                // As Android's image loader does, a stream that throws leaves the image without a picture.
+                return null;
             }
         }
 
