@@ -186,6 +186,20 @@ namespace VeldaNo.Tests
         }
 
         [Fact]
+        public void ForgotPasswordTakesAPlusAddressedEmail()
+        {
+            using (var app = new AppDriver())
+            {
+                app.Server.Store.User("UserName", "jsmith")["Email"] = "john.smith+plan@mail.example";
+                app.Do("tap btnForgotPassword");
+                app.Do("type entryUsername john.smith+plan@mail.example");
+                app.Do("tap btnSend");
+
+                Assert.Contains(app.Server.Outbox, m => m.Kind == "PasswordReset" && m.To == "john.smith+plan@mail.example");
+            }
+        }
+
+        [Fact]
         public void ChangePasswordFromSettingsThenSignInWithTheNewOne()
         {
             using (var app = new AppDriver())
@@ -238,6 +252,10 @@ namespace VeldaNo.Tests
             using (var app = new AppDriver())
             {
                 Settings(app);
+                // A page closed without saving takes no part in a later save.
+                app.Do("tap Manage Profile");
+                app.Do("type entryEmail john.smith@old.example");
+                app.Do("tap Back");
                 var screen = app.Do("tap Manage Profile");
                 Assert.Contains("entry #entryEmail \"john.smith@mail.example\"", screen);
                 Assert.Contains("switch #switchPaperlessEOBSelected on", screen);
@@ -246,7 +264,9 @@ namespace VeldaNo.Tests
                 app.Do("toggle switchPaperlessEOBSelected");
 
                 Assert.Contains("We have sent you a verification email", app.Do("tap btnUpdateProfile"));
-                Assert.StartsWith("== SettingsPage", app.Do("answer Ok"));
+                screen = app.Do("answer Ok");
+                Assert.StartsWith("== SettingsPage", screen);
+                Assert.DoesNotContain("-- alert", screen);
                 var user = app.Server.Store.User("UserName", "jsmith");
                 Assert.Equal("john.smith@new.example", (string)user["Email"]);
                 Assert.False((bool)user["IsPaperlessEOBSelected"]);

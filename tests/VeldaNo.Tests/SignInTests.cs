@@ -136,6 +136,35 @@ namespace VeldaNo.Tests
         }
 
         [Fact]
+        public void ConfirmEmailShowsAnErrorWhenItsRequestsFail()
+        {
+            using (var app = new AppDriver())
+            {
+                app.Server.Store.TokenLifetimeSeconds = 5;
+                SignIn(app, "mlopez", "Welcome1!");
+                app.Do("tap Next");
+                app.Do("tap Next");
+                app.Do("tap Next");
+                app.Do("network off");
+
+                Assert.Contains("-- alert: Error --\nSomething went wrong.", app.Do("tap Done"));
+                app.Do("answer Ok");
+                app.Do("type entryEmail maria.lopez@mail.example");
+                Assert.Contains("-- alert: Error --\nSomething went wrong.", app.Do("tap btnResendEmail"));
+                app.Do("answer Ok");
+                app.Do("network on");
+                app.Do("wait 5");
+
+                // The expired session gets no profile, and its resend is refused.
+                Assert.Contains("-- alert: Confirm Email --\nPlease verify your email", app.Do("tap btnVerified"));
+                app.Do("answer Ok");
+                Assert.Contains("-- alert: Error --\nSomething went wrong.", app.Do("tap btnResendEmail"));
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed"));
+                Assert.DoesNotContain(app.Server.Outbox, m => m.Kind == "Verification");
+            }
+        }
+
+        [Fact]
         public void AFingerprintSignsInWithTheStoredCredentialsOnlyWhenItMatches()
         {
             using (var app = new AppDriver())

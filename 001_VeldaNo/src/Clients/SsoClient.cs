@@ -1,4 +1,5 @@
 using VeldaNo.Models;
+using System;
 using System.Threading.Tasks;
 
 namespace VeldaNo.Clients
@@ -81,9 +82,7 @@ namespace VeldaNo.Clients
         public string SendResetPasswordLinkForUser(string email)
         {
             if (string.IsNullOrEmpty(email)) return string.Empty;
-            // The address goes into the query string unescaped, so a '+' or '&' in it changes what
-            // the server receives.
-            string postUrl = _baseUrl + "/api/2.0/account/ResetPassword?emailOrUserName=" + email;
+            string postUrl = _baseUrl + "/api/2.0/account/ResetPassword?emailOrUserName=" + Uri.EscapeDataString(email);
             var response = GetDeserializedResponse<string>(postUrl, _authToken);
 
             return response;

@@ -140,7 +140,7 @@ namespace VeldaNo.Helpers
         public readonly static string _emailRegex = "\\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*" +
                         "@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\\Z";
 
-        public readonly static string _lastNameRegex = "/^[A-z]+$/";
+        public readonly static string _lastNameRegex = "^[A-z]+$";
 
         public readonly static string _iconCheckedCheckbox = "checkbox_checked.png";
         public readonly static string _iconUncheckedCheckbox = "checkbox_unchecked.png";

@@ -27,8 +27,8 @@ namespace VeldaNo.ViewModels.DetailViews
         }
 
         /// <summary>
-        /// SetData is not awaited, so the catch only sees exceptions thrown before its first await;
-        /// later failures are not reported here.
+        /// SetData is not awaited, so it reports its own failures; the catch here only sees
+        /// Subscribe's.
         /// </summary>
         public ConfirmEmailViewModel()
         {
@@ -48,17 +48,24 @@ namespace VeldaNo.ViewModels.DetailViews
         }
 
         /// <summary>
-        /// Reads AccountID and Access_Token from Application.Current.Properties; a missing
-        /// Access_Token key throws.
+        /// Reads AccountID and Access_Token from Application.Current.Properties; a missing key or
+        /// a failed request is shown as an error.
         /// </summary>
         public async Task SetData()
         {
-            string userId = Convert.ToString(Application.Current.Properties["AccountID"]);
-            SsoClient client = new SsoClient(APIHelper._ssoBaseUrl, Application.Current.Properties["Access_Token"].ToString());
-            ProfileModel profile = await client.GetProfileDataForUserAsync(userId);
+            try
+            {
+                string userId = Convert.ToString(Application.Current.Properties["AccountID"]);
+                SsoClient client = new SsoClient(APIHelper._ssoBaseUrl, Application.Current.Properties["Access_Token"].ToString());
+                ProfileModel profile = await client.GetProfileDataForUserAsync(userId);
 
-            // A null profile leaves Email null.
-            Email = profile?.EmailAddress;
+                // A null profile leaves Email null.
+                Email = profile?.EmailAddress;
+            }
+            catch
+            {
+                MessagingCenter.Send(this, "Display Error", new[] { "Error", "Something went wrong.", "Ok" });
+            }
         }
 
 
@@ -66,10 +73,13 @@ namespace VeldaNo.ViewModels.DetailViews
         {
             string userId = Convert.ToString(Application.Current.Properties["AccountID"]);
             SsoClient client = new SsoClient(APIHelper._ssoBaseUrl, Application.Current.Properties["Access_Token"].ToString());
-            await client.UpdateEmailAddressForUserAsync(userId, Email);
+            string response = await client.UpdateEmailAddressForUserAsync(userId, Email);
 
-            // Sent only after the update call returns without throwing.
-            MessagingCenter.Send(this, "email sent");
+            // An empty address or a refused request gives no reply, and nothing was sent.
+            if (string.IsNullOrEmpty(response))
+                MessagingCenter.Send(this, "Display Error", new[] { "Error", "Something went wrong.", "Ok" });
+            else
+                MessagingCenter.Send(this, "email sent");
 
         }
 
@@ -82,15 +92,26 @@ namespace VeldaNo.ViewModels.DetailViews
 
             MessagingCenter.Subscribe<ConfirmEmail>(this, "update email", async (sender) =>
             {
-                await UpdateEmail();
-
+                try
+                {
+                    await UpdateEmail();
+                }
+                catch
+                {
+                    MessagingCenter.Send(this, "Display Error", new[] { "Error", "Something went wrong.", "Ok" });
+                }
             });
 
             MessagingCenter.Subscribe<ConfirmEmail>(this, "load data", async (sender) =>
             {
-
-                await CheckIfConfirmed();
-
+                try
+                {
+                    await CheckIfConfirmed();
+                }
+                catch
+                {
+                    MessagingCenter.Send(this, "Display Error", new[] { "Error", "Something went wrong.", "Ok" });
+                }
             });
 
             MessagingCenter.Subscribe<ConfirmEmail>(this, "terminate subscriptions", (sender) =>
@@ -113,7 +134,7 @@ namespace VeldaNo.ViewModels.DetailViews
 
         /// <summary>
         /// Marks the e-mail as verified in settings and tells the page, or asks the user to verify;
-        /// a null profile throws here.
+        /// a null profile counts as not verified.
         /// </summary>
         public async Task CheckIfConfirmed()
         {
@@ -121,7 +142,7 @@ namespace VeldaNo.ViewModels.DetailViews
             SsoClient client = new SsoClient(APIHelper._ssoBaseUrl, Application.Current.Properties["Access_Token"].ToString());
             ProfileModel profile = await client.GetProfileDataForUserAsync(userId);
 
-            if (profile.IsVerified)
+            if (profile != null && profile.IsVerified)
             {
                 Plugin.SettingsManager.UserVerifiedEmail = true;
 

@@ -51,9 +51,7 @@ namespace VeldaNo.ViewModels.DetailViews
                 SetTemplateDefaults();
 
                 var PageInfo = new PageModel();
-                // The title is taken from the health and wellness page title string, so this back
-                // list entry carries that title.
-                PageInfo.Title = StringHelper._healthAndWellnessPageTitle;
+                PageInfo.Title = StringHelper._messageCenterTitle;
                 PageInfo.TargetType = typeof(MessageCenterPage);
 
                 _navigationPageItem = PageInfo;

@@ -252,7 +252,7 @@ namespace VeldaNo.Views.Authentication
                 // model properties. Both sides depend on the two-way bindings keeping them equal.
                 if (!string.IsNullOrEmpty(entryCurrentPassword.Text) && !string.IsNullOrEmpty(entryPassword.Text) && !string.IsNullOrEmpty(entryConfirmPassword.Text))
                 {
-                    EnableButtons();
+                    DisableButtons();
                     // regular expression for password validation.
                     Regex rStrongPassword = new Regex(StringHelper._passwordRegex);
                     // The strength rule is applied to the new password only. The current password
@@ -275,7 +275,7 @@ namespace VeldaNo.Views.Authentication
                     }
 
                     // The request goes out only when both checks pass. It is not awaited, so this
-                    // handler returns before the service answers.
+                    // handler returns before the service answers, with the form still disabled.
                     if (isValidPassword && isMatchedPassword)
                     {
                         SetNewPasswordAsync();
@@ -371,6 +371,10 @@ namespace VeldaNo.Views.Authentication
                 {
                     ExceptionDisplay(ex, "Error occurred while sending request to change password.");
                 }
+            }
+            finally
+            {
+                EnableButtons();
             }
         }
 

@@ -32,8 +32,8 @@ namespace VeldaNo.Views.Authentication
             }
 
             // Subscribed once per page instance, not in OnAppearing, so the save result is still
-            // received if the page disappears meanwhile. It is removed only after the confirmation
-            // alert in UpdateComplete.
+            // received if the page disappears meanwhile. It is removed after the confirmation
+            // alert in UpdateComplete, or when the page is closed without saving.
             MessagingCenter.Subscribe<ManageEmailViewModel, bool>(this, "update profile complete", async (sender, arg) =>
             {
                 await UpdateComplete(arg);
@@ -129,6 +129,7 @@ namespace VeldaNo.Views.Authentication
                     bool res = await DisplayAlert("Navigation Alert", "Your changes may not be saved. Continue?", "Yes", "No");
                     if (res == true)
                     {
+                        MessagingCenter.Unsubscribe<ManageEmailViewModel, bool>(this, "update profile complete");
                         MessagingCenter.Send<ManageEmail>(this, "terminate subscriptions");
                         await Navigation.PopModalAsync();
                         // The detail is swapped only after the modal has been popped, so the new
@@ -152,6 +153,7 @@ namespace VeldaNo.Views.Authentication
                     bool res = await DisplayAlert("Navigation Alert", "Your changes may not be saved. Continue?", "Yes", "No");
                     if (res == true)
                     {
+                        MessagingCenter.Unsubscribe<ManageEmailViewModel, bool>(this, "update profile complete");
                         MessagingCenter.Send<ManageEmail>(this, "terminate subscriptions");
                         await Navigation.PopModalAsync();
                         MasterDetPage.MDPage.Detail = new DashboardPage();
@@ -169,6 +171,8 @@ namespace VeldaNo.Views.Authentication
         public override void BackPressed()
         {
             // Goes back without the unsaved-changes prompt used by the benefits and home buttons.
+            MessagingCenter.Unsubscribe<ManageEmailViewModel, bool>(this, "update profile complete");
+            MessagingCenter.Send<ManageEmail>(this, "terminate subscriptions");
             Navigation.PopModalAsync();
         }
     }
