@@ -252,7 +252,10 @@ namespace VeldaNo.Tests
             using (var app = new AppDriver())
             {
                 Settings(app);
-                // A page closed without saving takes no part in a later save.
+                // Pages closed before, saved or not, take no part in a later save.
+                app.Do("tap Manage Profile");
+                app.Do("tap btnUpdateProfile");
+                app.Do("answer Ok");
                 app.Do("tap Manage Profile");
                 app.Do("type entryEmail john.smith@old.example");
                 app.Do("tap Back");

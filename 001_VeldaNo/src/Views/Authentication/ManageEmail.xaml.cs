@@ -79,7 +79,7 @@ namespace VeldaNo.Views.Authentication
             Device.BeginInvokeOnMainThread(async () =>
             {
                 await DisplayAlert("Thanks for updating your profile!", verificationString, "Ok");
-                MessagingCenter.Unsubscribe<ManageEmailViewModel>(this, "update profile complete");
+                MessagingCenter.Unsubscribe<ManageEmailViewModel, bool>(this, "update profile complete");
                 // Tells other listeners to drop their subscriptions before the modal is popped.
                 MessagingCenter.Send<ManageEmail>(this, "terminate subscriptions");
                 await Navigation.PopModalAsync();
