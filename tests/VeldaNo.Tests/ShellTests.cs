@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Net.Http;
+using VeldaNo.Helpers;
 using Xunit;
 
 namespace VeldaNo.Tests
@@ -256,6 +258,44 @@ namespace VeldaNo.Tests
 
                 Assert.Equal("2001", (string)channel["address"]);
                 Assert.Equal("2001", (string)channel["named_user_id"]);
+            }
+        }
+
+        // Coverage that has ended leaves no primary plan: the dashboard takes the first plan's group.
+        [Fact]
+        public void TheDashboardOfAMemberWhoseCoverageEndedUsesTheFirstPlan()
+        {
+            using (var app = new AppDriver())
+            {
+                var ended = DateTime.Today.AddDays(-1).ToString("yyyy-MM-ddTHH:mm:ss");
+                foreach (var plan in app.Server.Store.Member(1001)["Document"]["Plan"].AsArray())
+                {
+                    plan["TermDate"] = ended;
+                    plan["CoveredMember"][0]["TermDate"] = ended;
+                }
+                SignInTests.ReturningDevice();
+
+                var dashboard = SignInTests.SignIn(app, "jsmith", "Summer2024!");
+
+                Assert.Contains("label #lblGroupNumber \"G5001\"", dashboard);
+                Assert.Contains("Check My Claims", dashboard);
+                Assert.DoesNotContain("-- alert", dashboard);
+            }
+        }
+
+        // The server has no member data for the signed-in id: the member is told so and sent back to sign in.
+        [Fact]
+        public void AMemberWithoutDataIsSentBackToSignIn()
+        {
+            using (var app = new AppDriver())
+            {
+                app.Server.Store.Data["members"].AsArray().Remove(app.Server.Store.Member(1001));
+                SignInTests.ReturningDevice();
+
+                var alert = SignInTests.SignIn(app, "jsmith", "Summer2024!");
+
+                Assert.Contains("-- alert: ZENRAVIA-EZ Health Guide --\n" + StringHelper._NoMemberData, alert);
+                Assert.StartsWith("== LoginPage", app.Do("answer OK"));
             }
         }
     }

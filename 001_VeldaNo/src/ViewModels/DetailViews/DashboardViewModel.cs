@@ -275,12 +275,13 @@ namespace VeldaNo.ViewModels.DetailViews
             
             var memberDocument = memberClient.GetMemberDocument(masterId);
             var memberPlanValue = memberClient.GetMemberPrimaryValue(masterId);
-            // A MasterId of 0 means the server returned no member for this id. The alert is shown
-            // and the app switches to the login page once it closes, but construction carries on
-            // with the rest of the setup.
-            if (memberDocument.MasterId == 0)
+            // No document, or a MasterId of 0, means the server returned no member for this id. The
+            // alert is shown and the app switches to the login page once it closes; the dashboard is
+            // not set up.
+            if (memberDocument == null || memberDocument.MasterId == 0)
             {
-                Application.Current.MainPage.DisplayAlert(Brand._appName, StringHelper._NoMemberData, StringHelper._ok).ContinueWith(i => { Application.Current.MainPage = new LoginPage(); });
+                Application.Current.MainPage.DisplayAlert(Brand._appName, StringHelper._NoMemberData, StringHelper._ok).ContinueWith(i => Device.BeginInvokeOnMainThread(() => { Application.Current.MainPage = new LoginPage(); }));
+                return;
             }
             MasterMessageModel messageDocument = messageClient.GetMessages(masterId);
             //Set Flags For Dashboard    
@@ -297,8 +298,8 @@ namespace VeldaNo.ViewModels.DetailViews
             // hasCleverHealth. The value is only read below, when the cards are built.
             SetHasCleverHealth(memberDocument);
             //we are doing remote screen block to fetch value from mobilepages.json
-
-            var remoteBlock = memberClient.GetMobilePages(memberPlanValue.GroupNumber);
+            // Without a primary plan, the first plan's group is used, as GetGroupInfo does.
+            var remoteBlock = memberClient.GetMobilePages(memberPlanValue?.GroupNumber ?? memberDocument.Plan.FirstOrDefault()?.GroupNumber);
 
             //Add Cards To Dashboard
             Links = new ObservableCollection<DashboardModel>();
@@ -586,7 +587,7 @@ namespace VeldaNo.ViewModels.DetailViews
                         {
                             // When there is no primary plan, the first plan is used instead. The
                             // dependent code comes from the covered member whose MemberId equals
-                            // masterId, so a plan must exist and contain that member.
+                            // masterId, and stays empty when the plan no longer lists that member.
                             var planModel = memberDocument.Plan.FirstOrDefault();
                             memberPlan = new MemberPrimaryPlanModel()
                             {
@@ -594,7 +595,7 @@ namespace VeldaNo.ViewModels.DetailViews
                                 MemberNumber = planModel.MemberNumber,
                                 DependentCode =
                                     planModel.CoveredMember.Where(x => x.MemberId == masterId).FirstOrDefault()
-                                        .DependentCode,
+                                        ?.DependentCode,
 
                             };
                         }
@@ -631,9 +632,9 @@ namespace VeldaNo.ViewModels.DetailViews
                     // Sent after the properties above are stored, so listeners read the updated
                     // values.
                     MessagingCenter.Send(this, "load data");
-                    // This cast requires the "isWalkthroughScreen" key to be present. True shows
-                    // "Welcome", and false shows "Welcome back".
-                    WelcomeText = (bool)Application.Current.Properties["isWalkthroughScreen"] ? "Welcome" : "Welcome back";
+                    // True shows "Welcome"; false or a missing key shows "Welcome back", as in
+                    // ApplySettings.
+                    WelcomeText = Application.Current.Properties.ContainsKey("isWalkthroughScreen") && (bool)Application.Current.Properties["isWalkthroughScreen"] ? "Welcome" : "Welcome back";
                 });
 
                 

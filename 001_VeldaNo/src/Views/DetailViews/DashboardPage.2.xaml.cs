@@ -59,7 +59,7 @@ namespace VeldaNo.Views.DetailViews
 
             var menuTitleStyle = new Style(typeof(Label));
             menuTitleStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            menuTitleStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.StartAndExpand });
+            menuTitleStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.StartAndExpand });
             menuTitleStyle.Setters.Add(new Setter { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold });
             menuTitleStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = Device.GetNamedSize(NamedSize.Default, typeof(Label)) });
             menuTitleStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new Binding("Brand.Colors._labelAccentColor") });

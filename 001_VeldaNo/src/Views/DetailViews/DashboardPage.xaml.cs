@@ -190,6 +190,8 @@ namespace VeldaNo.Views.DetailViews {
                 }
             } catch (Exception error) {
                 ExceptionDisplay(error, "Error occurred while navigating from Dashboard to specified page user selected.");
+                dashboardMenu.SelectedItem = null;
+                Reset();
             }
         }
 
