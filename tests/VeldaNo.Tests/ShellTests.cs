@@ -1,5 +1,10 @@
 using System.Linq;
 using System.Net.Http;
+using VeldaNo.Views.DetailViews;
+using VeldaNo.Views.MasterDetail;
+using Xam.Plugin.WebView.Abstractions;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace VeldaNo.Tests
@@ -154,6 +159,27 @@ namespace VeldaNo.Tests
             }
         }
 
+        // A claim's details, opened over the claims and closed by its Back button or Android's, leave the history as it was.
+        [Fact]
+        public void BackAfterClosingAClaimsDetailsDropsThePageLeft()
+        {
+            using (var app = SignedIn("jsmith", "Summer2024!"))
+            {
+                app.Do("tap Menu");
+                app.Do("tap Accumulators");
+                app.Do("tap Menu");
+                app.Do("tap Claims");
+                ClaimsTests.Until(app, "Lee Family Practice");
+                app.Do("tap Lee Family Practice");
+                app.Do("tap Back");
+                app.Do("tap Lee Family Practice");
+
+                Assert.StartsWith("== ClaimsPage", app.Do("back"));
+                Assert.StartsWith("== AccumulatorsPage", app.Do("back"));
+                Assert.StartsWith("== DashboardPage", app.Do("back"));
+            }
+        }
+
         // After the shell is left for the login page, the old history no longer takes Back.
         [Fact]
         public void BackOnTheLoginPageAfterLogoutLeavesTheApp()
@@ -214,6 +240,47 @@ namespace VeldaNo.Tests
                 Assert.Contains("open tel:18005550100", app.Events);
                 Assert.Equal(7, Rows(more).Length);
                 Assert.Equal(new[] { "How do I get a new ID card? | Open Virtual ID Cards and tap New Card; a card is mailed to the address on file." }, Rows(found));
+            }
+        }
+
+        // A page of questions that failed to load is asked for again by the next scroll.
+        [Fact]
+        public void TheFaqPageThatFailedIsLoadedByTheNextScroll()
+        {
+            using (var app = SignedIn("jsmith", "Summer2024!"))
+            {
+                app.Do("tap Menu");
+                app.Do("tap Support");
+                app.Do("network off");
+                app.Do("scroll searchlist");
+                app.Do("answer OK");
+                app.Do("network on");
+                var more = app.Do("scroll searchlist");
+
+                Assert.Equal(7, Rows(more).Length);
+                Assert.EndsWith("Can I compare prescription prices? | Yes, open Rx Comparison and enter the drug name.", Rows(more).Last());
+            }
+        }
+
+        // The page's web view is the one shown: it loads the address with the member's token in its own headers, and no token is left
+        // in the headers that every web view sends to any host.
+        [Fact]
+        public void TheWebPageWithHeadersSendsTheTokenFromTheViewShownOnly()
+        {
+            using (var app = SignedIn("jsmith", "Summer2024!"))
+            {
+                FormsWebView shown = null;
+                UiThread.Invoke(() =>
+                {
+                    var page = new WebViewWithHeadersPage("Member Portal", "https://portal.example/home");
+                    MasterDetPage.MDPage.Navigation.PushModalAsync(page);
+                    shown = page.FindByName<FormsWebView>("WebContent");
+                });
+                var screen = app.Do("show");
+
+                Assert.Contains("webview #WebContent https://portal.example/home", screen);
+                Assert.Equal("Bearer " + Application.Current.Properties["Access_Token"], shown.LocalRegisteredHeaders["Authorization"]);
+                Assert.False(FormsWebView.GlobalRegisteredHeaders.ContainsKey("Authorization"));
             }
         }
 

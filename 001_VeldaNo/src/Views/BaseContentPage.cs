@@ -59,10 +59,12 @@ namespace VeldaNo.Views
         {
             try
             {
-                if (App.BackNavigationList.Count > 1 && Application.Current.MainPage == MasterDetPage.MDPage)
+                // A page shown modally over the shell is closed by the platform instead.
+                if (App.BackNavigationList.Count > 1 && Application.Current.MainPage == MasterDetPage.MDPage && Navigation.ModalStack.Count == 0)
                 {
-                    // The page opened below sets App._currentPage, so the page being left is read first.
-                    Type leftPage = App._currentPage;
+                    // The last entry is the page being left. App._currentPage is not used: the page
+                    // opened below, or a modal page opened and closed since, sets it too.
+                    Type leftPage = App.BackNavigationList[App.BackNavigationList.Count - 1].TargetType;
                     // The last entry is the current page, so Count - 2 is the previous one; Count
                     // > 1 keeps that index valid. The target type needs a parameterless
                     // constructor.

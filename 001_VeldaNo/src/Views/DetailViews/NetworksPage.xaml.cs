@@ -61,7 +61,7 @@ namespace VeldaNo.Views.DetailViews
         /// A tap records a usage event tagged with the app name, then opens the link's URL in the
         /// browser.
         /// </summary>
-        public void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
+        public async void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {
@@ -73,7 +73,7 @@ namespace VeldaNo.Views.DetailViews
                 ((CollectionView)sender).SelectedItem = null;
                 eventTracker.SendEvent("NetworkLinkOpen", "Brand", Brand._appName);
 
-                Browser.OpenAsync(selectedItem.LinkUrl);
+                await Browser.OpenAsync(selectedItem.LinkUrl);
             }
             catch (Exception ex)
             {

@@ -26,8 +26,7 @@ namespace VeldaNo.Views.DetailViews
         public WebViewWithHeadersPage(string title, string url)
         {
             InitializeComponent();
-            WebContent = new FormsWebView() { ContentType = WebViewContentType.Internet, Source = StringHelper._memberPortalLink };
-            WebContent = new FormsWebView();
+            WebContent.ContentType = WebViewContentType.Internet;
 
             _viewModelInstance = new AuthWebViewViewModel(this);
 
@@ -48,11 +47,9 @@ namespace VeldaNo.Views.DetailViews
             if (!FormsWebView.GlobalRegisteredHeaders.ContainsKey("default-Global"))
                 FormsWebView.GlobalRegisteredHeaders.Add("default-Global", "default");
 
-            // Global headers are static and shared by every FormsWebView. The ContainsKey guard
-            // keeps Add from throwing on a duplicate key when this page is built again. It also
-            // means the token stored first stays in place until something removes it.
-            if (!FormsWebView.GlobalRegisteredHeaders.ContainsKey("Authorization"))
-                FormsWebView.GlobalRegisteredHeaders.Add("Authorization", "Bearer " + Application.Current.Properties["Access_Token"].ToString());
+            // Global headers are static and shared by every FormsWebView, whatever host it loads,
+            // so the token goes in this view's local headers only and no older token is kept here.
+            FormsWebView.GlobalRegisteredHeaders.Remove("Authorization");
 
             if (!WebContent.LocalRegisteredHeaders.ContainsKey("default-Global"))
                 WebContent.LocalRegisteredHeaders.Add("default-Global", "default");

@@ -13,6 +13,8 @@ namespace VeldaNo.Views.QuickAccess
 {
     public partial class CustomerServicePage : BaseContentPage
     {
+        private bool _isLoadingNextPage;
+
         private async void Searchlist_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             try
@@ -29,25 +31,27 @@ namespace VeldaNo.Views.QuickAccess
                 }
                 // Paging is driven by visibility: only the appearance of the last loaded row asks
                 // the server for the next page.
-                if (e.Item == _viewModelInstance.Keys[_viewModelInstance.Keys.Count - 1])
+                // While a page is being fetched, the last row appearing again asks for nothing.
+                if (e.Item == _viewModelInstance.Keys[_viewModelInstance.Keys.Count - 1] && !_isLoadingNextPage)
                 {
-                    // The page number is raised before the request, so it always names the page
-                    // being fetched next.
-                    this.PageNumber = this.PageNumber + 1;
+                    // The page number is raised only once the next page has arrived with rows, so a
+                    // failed or empty fetch is asked for again on the next scroll.
+                    _isLoadingNextPage = true;
                     APIService service = new APIService(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
                     string urlExtension;
                     // An empty or null search text falls back to the unfiltered FAQ listing;
                     // otherwise the keyword goes into the query.
                     if (string.IsNullOrEmpty(_viewModelInstance.EntrySearchText))
                     {
-                        urlExtension = string.Format(APIHelper._FAQInitial, this.PageNumber);
+                        urlExtension = string.Format(APIHelper._FAQInitial, this.PageNumber + 1);
                     }
                     else
                     {
-                        urlExtension = string.Format(APIHelper._FAQKeyword, this.PageNumber, _viewModelInstance.EntrySearchText);
+                        urlExtension = string.Format(APIHelper._FAQKeyword, this.PageNumber + 1, Uri.EscapeDataString(_viewModelInstance.EntrySearchText));
                     }
 
                     dynamic ApiResult = await service.Get<object>(urlExtension);
+                    _isLoadingNextPage = false;
                     // A null or empty response adds nothing and leaves the notice as it is.
                     if (!string.IsNullOrEmpty(ApiResult?.ToString()))
                     {
@@ -57,6 +61,7 @@ namespace VeldaNo.Views.QuickAccess
                         IList faqEntityList = (IList)(deserializedApiResult)?.faqEntity;
                         if (faqEntityList?.Count > 0)
                         {
+                            this.PageNumber = this.PageNumber + 1;
                             foreach (dynamic item in faqEntityList)
                             {
                                 _viewModelInstance.Keys.Add(new SearchModel { Question = item.questions, Answer = item.answers });
@@ -72,6 +77,7 @@ namespace VeldaNo.Views.QuickAccess
             }
             catch (Exception ex)
             {
+                _isLoadingNextPage = false;
                 ExceptionDisplay(ex, "Error occured while requesting for new set of questions iin customer service page.");
             }
         }

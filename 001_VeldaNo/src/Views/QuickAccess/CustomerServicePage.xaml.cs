@@ -61,9 +61,9 @@ namespace VeldaNo.Views.QuickAccess
                 Timer timer = new Timer(1000);
                 timer.Enabled = false;
                 timer.AutoReset = false;
-                // Elapsed is raised on a thread-pool thread, not the UI thread, so the search
-                // marshals its view changes through Device.BeginInvokeOnMainThread.
-                timer.Elapsed += new ElapsedEventHandler((object s, ElapsedEventArgs eventargs) => { SearchBasedOnKeywordAsync(); });
+                // Elapsed is raised on a thread-pool thread, not the UI thread, so the search is
+                // started on the UI thread, where the bound list may change.
+                timer.Elapsed += new ElapsedEventHandler((object s, ElapsedEventArgs eventargs) => { Device.BeginInvokeOnMainThread(SearchBasedOnKeywordAsync); });
 
                 entrySearch.TextChanged += (object sender, TextChangedEventArgs e) =>
                 {
@@ -112,23 +112,25 @@ namespace VeldaNo.Views.QuickAccess
                 APIService service = new APIService(_baseUrl, Application.Current.Properties["Access_Token"].ToString());
 
                 var culture = CultureInfo.CurrentCulture.ToString();
+                string keyword = _viewModelInstance.EntrySearchText;
                 dynamic ApiResult = "";
                 // Cultures beginning with "es" query the Spanish question endpoint, and every
                 // other culture queries the English one.
                 if (culture.StartsWith("es"))
                 {
-                    ApiResult = await service.Get<object>(string.Format(_FAQSpanishKeyword, PageNumber, _viewModelInstance.EntrySearchText));
+                    ApiResult = await service.Get<object>(string.Format(_FAQSpanishKeyword, PageNumber, Uri.EscapeDataString(keyword)));
                 }
                 else
                 {
-                    ApiResult = await service.Get<object>(string.Format(_FAQKeyword, PageNumber, _viewModelInstance.EntrySearchText));
+                    ApiResult = await service.Get<object>(string.Format(_FAQKeyword, PageNumber, Uri.EscapeDataString(keyword)));
                 }
-                // A null or empty response leaves the current list and message unchanged.
-                if (!string.IsNullOrEmpty(ApiResult?.ToString()))
+                // A null or empty response, or one for a keyword since replaced, leaves the current
+                // list and message unchanged.
+                if (!string.IsNullOrEmpty(ApiResult?.ToString()) && keyword == _viewModelInstance.EntrySearchText)
                     {
                     dynamic deserializedApiResult = JsonConvert.DeserializeObject(ApiResult.ToString());
-                    // The list is cleared before it is refilled, so results from one keyword never
-                    // mix with another's.
+                    // The list is cleared before it is refilled on the UI thread, so results from one
+                    // keyword never mix with another's.
                     _viewModelInstance.Keys.Clear();
                     IList faqEntityList = deserializedApiResult?.faqEntity;
                     if (faqEntityList?.Count>0)
