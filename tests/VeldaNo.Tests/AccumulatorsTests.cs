@@ -1,3 +1,7 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using VeldaNo.Cache;
+using VeldaNo.Models;
 using Xunit;
 
 namespace VeldaNo.Tests
@@ -53,6 +57,46 @@ namespace VeldaNo.Tests
                 screen = app.Do("tap checkboxOutOfPocket");
                 Assert.Contains("Individual Deductible", screen);
                 Assert.Contains("Individual Out Of Pocket", screen);
+            }
+        }
+
+        // The plan has family totals, but no enrollee has accumulators of their own.
+        [Fact]
+        public void AllEnrolleesWithoutAccumulatorsShowNoFamilyTotals()
+        {
+            using (var app = new AppDriver())
+            {
+                foreach (var member in app.Server.Store.Member(1001)["Document"]["Plan"].AsArray().SelectMany(p => p["CoveredMember"].AsArray()))
+                {
+                    member["Accumulators"] = new JsonArray();
+                }
+                SignInTests.ReturningDevice();
+                SignInTests.SignIn(app, "jsmith", "Summer2024!");
+                ClaimsTests.Until(app, "== DashboardPage");
+                app.Do("tap Accumulators");
+                app.Do("pick pickerAccumulator Family");
+                ClaimsTests.Until(app, "Family Deductible");
+
+                var screen = app.Do("pick pickerAccumulator All Enrollees");
+
+                Assert.DoesNotContain("Family Deductible", screen);
+                Assert.DoesNotContain("\nbusy", screen);
+            }
+        }
+
+        [Fact]
+        public void OfflineThePickerStopsTheBusyBar()
+        {
+            using (var app = ClaimsTests.SignedIn("Accumulators"))
+            {
+                ClaimsTests.Until(app, "group: plan.png | John Smith");
+                app.Do("network off");
+                CacheDictionary<string, MasterMemberModel>.Remove("GetMemberDocument_1001");
+
+                app.Do("pick pickerAccumulator Family");
+
+                Assert.Contains("alert \"Warning\": No internet connection. [OK]", app.Events);
+                Assert.DoesNotContain("\nbusy", app.Do("answer OK"));
             }
         }
     }

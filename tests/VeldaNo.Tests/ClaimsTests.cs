@@ -212,6 +212,45 @@ namespace VeldaNo.Tests
             }
         }
 
+        [Fact]
+        public void OfflineTheEobSaysSomethingWentWrongAndStopsTheBusyBar()
+        {
+            using (var app = SignedIn("Check My Claims"))
+            {
+                Until(app, "Lee Family Practice");
+                app.Do("tap Lee Family Practice");
+                app.Do("network off");
+                app.Do("tap btnEOB");
+
+                Assert.Contains("alert \"ZENRAVIA-EZ Health Guide\": Something went wrong. [OK]", app.Events);
+                Assert.DoesNotContain("\nbusy", app.Do("answer OK"));
+            }
+        }
+
+        // Offline, changing the member, applying the filters and opening the page each say so.
+        [Fact]
+        public void OfflineTheClaimsListSaysSomethingWentWrong()
+        {
+            using (var app = SignedIn("Check My Claims"))
+            {
+                int Failed() => app.Events.Count(e => e == "alert \"ZENRAVIA-EZ Health Guide\": Something went wrong. [OK]");
+                Until(app, "Lee Family Practice");
+                app.Do("network off");
+
+                app.Do("pick pickerEnrollee Eliza Smith");
+                var shown = Failed();
+                Assert.True(shown > 0);
+                app.Do("tap btnClaimFilters");
+                app.Do("tap btnApplyFilter");
+                Assert.True(Failed() > shown);
+                shown = Failed();
+                app.Do("tap Home");
+                app.Do("tap Check My Claims");
+                Assert.True(Failed() > shown);
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed"));
+            }
+        }
+
         static int Count(string text, string part)
         {
             return text.Split(part).Length - 1;

@@ -109,8 +109,7 @@ namespace VeldaNo.ViewModels.DetailViews
             }
             catch (Exception e)
             {
-                // Errors are only shown when the device is online; offline failures are silently
-                // ignored.
+                // Offline, IsConnectedToInternet shows the no-connection alert instead of the error.
                 if (_viewInstance.IsConnectedToInternet())
                 {
                     _viewInstance.ExceptionDisplay(e, $"Error occured while initializing Accumulators viewmodel.");
@@ -169,12 +168,16 @@ namespace VeldaNo.ViewModels.DetailViews
                         accumulators=s.GetFamilyAccumulators(document);
                     }
 
-                    // On an empty result the earlier lists are left unchanged, so the previous
-                    // selection's data stays on screen.
+                    // An empty result empties the lists, so the previous selection's data does not
+                    // stay on screen.
                     if (!accumulators.Any())
                     {
-                        // This is set from a background thread, unlike the other UI updates.
-                        this._viewInstance.BusyBarVisibility = false;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            this.AccumulatorsHeaderList.Clear();
+                            this.AccumulatorsDataList.Clear();
+                            this._viewInstance.BusyBarVisibility = false;
+                        });
                         return;
                     }
 
@@ -247,10 +250,14 @@ namespace VeldaNo.ViewModels.DetailViews
                 }
                 catch (Exception ex)
                 {
-                    if (_viewInstance.IsConnectedToInternet())
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        _viewInstance.ExceptionDisplay(ex, $"Error occured while validating data from accumulators api.");
-                    }
+                        this._viewInstance.BusyBarVisibility = false;
+                        if (_viewInstance.IsConnectedToInternet())
+                        {
+                            _viewInstance.ExceptionDisplay(ex, $"Error occured while validating data from accumulators api.");
+                        }
+                    });
                 }
             });
         }

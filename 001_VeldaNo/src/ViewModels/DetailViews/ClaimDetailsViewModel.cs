@@ -131,35 +131,48 @@ namespace VeldaNo.ViewModels.DetailViews
                 // the page.
                 Task.Run(async () =>
                 {
-                    string url = APIHelper._ezbBaseUrl;
-
-                    // Reads the stored access token by key; the indexer throws if "Access_Token"
-                    // has never been stored.
-                    EzbClient service = new EzbClient(url, Application.Current.Properties["Access_Token"].ToString());
-
-                    // The claim number is zero-padded to 8 digits and the worksheet to 2, giving a
-                    // fixed 10-character key; e.g. claim "12345" with worksheet "3" becomes
-                    // "0001234503".
-                    string claimNo = (ClaimNumber.PadLeft(8, '0') + WorkSheet.PadLeft(2, '0'));
-
-                    string apiResult = await service.GetEobEndPoint(MemberNumber?.Trim(), claimNo);
-
-                    Device.BeginInvokeOnMainThread(async () =>
+                    try
                     {
-                        // A null or empty response is treated as no document and reported as an
-                        // invalid-document error instead of opening the viewer.
-                        if (!string.IsNullOrEmpty(apiResult?.ToString()))
+                        string url = APIHelper._ezbBaseUrl;
+
+                        // Reads the stored access token by key; the indexer throws if "Access_Token"
+                        // has never been stored.
+                        EzbClient service = new EzbClient(url, Application.Current.Properties["Access_Token"].ToString());
+
+                        // The claim number is zero-padded to 8 digits and the worksheet to 2, giving a
+                        // fixed 10-character key; e.g. claim "12345" with worksheet "3" becomes
+                        // "0001234503".
+                        string claimNo = (ClaimNumber.PadLeft(8, '0') + WorkSheet.PadLeft(2, '0'));
+
+                        string apiResult = await service.GetEobEndPoint(MemberNumber?.Trim(), claimNo);
+
+                        Device.BeginInvokeOnMainThread(async () =>
                         {
-                            MessagingCenter.Send<ClaimDetailsViewModel,EobDownloadModel>(this, "view EOB", new EobDownloadModel{EobData = apiResult, EobTitle = "Claims"+ this.MemberNumber + this.ClaimNumber });
-                        }
-                        else
+                            // A null or empty response is treated as no document and reported as an
+                            // invalid-document error instead of opening the viewer.
+                            if (!string.IsNullOrEmpty(apiResult?.ToString()))
+                            {
+                                MessagingCenter.Send<ClaimDetailsViewModel,EobDownloadModel>(this, "view EOB", new EobDownloadModel{EobData = apiResult, EobTitle = "Claims"+ this.MemberNumber + this.ClaimNumber });
+                            }
+                            else
+                            {
+                                // The busy bar is cleared only on the error path; on success its state
+                                // is left to whoever handles "view EOB".
+                                BusyBarVisibility = false;
+                                MessagingCenter.Send<ClaimDetailsViewModel,string>(this, "Display Error", StringHelper._invalidDocument);
+                            }
+                        });
+                    }
+                    catch (Exception)
+                    {
+                        // A failed request or a missing token is reported like a missing document,
+                        // so the busy bar is cleared and the user is told.
+                        Device.BeginInvokeOnMainThread(() =>
                         {
-                            // The busy bar is cleared only on the error path; on success its state
-                            // is left to whoever handles "view EOB".
                             BusyBarVisibility = false;
-                            MessagingCenter.Send<ClaimDetailsViewModel,string>(this, "Display Error", StringHelper._invalidDocument);
-                        }
-                    });
+                            MessagingCenter.Send<ClaimDetailsViewModel,string>(this, "Display Error", StringHelper._somethingWentWrong);
+                        });
+                    }
                 });
             }
         }

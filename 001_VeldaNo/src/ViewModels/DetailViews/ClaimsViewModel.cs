@@ -467,9 +467,8 @@ namespace VeldaNo.ViewModels.DetailViews
             MemberModelList = new ObservableRangeCollection<MemberModel>();
             MemberList = new ObservableRangeCollection<string>();
             ClaimTypesList = new ObservableRangeCollection<string>();
-            // Registering a lock callback lets these collections be changed from the Task.Run
-            // worker threads in LoadClaims and LoadAvailableMembers while the UI reads them. Each
-            // access is wrapped in a lock on the collection itself.
+            // Registering a lock callback wraps each access that Xamarin.Forms makes to these
+            // collections in a lock on the collection itself.
             BindingBase.EnableCollectionSynchronization(ClaimsHeaderList, null, ObservableCollectionCallback);
             BindingBase.EnableCollectionSynchronization(ClaimsModelList, null, ObservableCollectionCallback);
             BindingBase.EnableCollectionSynchronization(ClaimTypes, null, ObservableCollectionCallback);
@@ -494,7 +493,10 @@ namespace VeldaNo.ViewModels.DetailViews
 
             MessagingCenter.Subscribe<ClaimsPage>(this, "filter claims", async (sender) =>
             {
-                await LoadClaims(GetMemberFromMemberListByMasterId(SelectedUsername));
+                // A page left through the menu or Home never sends "terminate subscriptions", so
+                // only the page bound to this view model is served.
+                if (sender.BindingContext == this)
+                    await LoadClaims(GetMemberFromMemberListByMasterId(SelectedUsername));
             });
 
             MessagingCenter.Subscribe<ClaimsPage>(this, "toggle claim number", (sender) =>
@@ -541,6 +543,7 @@ namespace VeldaNo.ViewModels.DetailViews
         {
             MessagingCenter.Unsubscribe<ClaimsPage>(this, "filter claims");
             MessagingCenter.Unsubscribe<ClaimsPage>(this, "toggle claim number");
+            MessagingCenter.Unsubscribe<ClaimsPage>(this, "toggle total billed");
             MessagingCenter.Unsubscribe<ClaimsPage>(this, "terminate subscriptions");
         }
 
@@ -550,7 +553,20 @@ namespace VeldaNo.ViewModels.DetailViews
         /// </summary>
         private async void LoadData()
         {
-            await LoadAvailableMembers();
+            try
+            {
+                await LoadAvailableMembers();
+            }
+            catch (Exception)
+            {
+                ShowLoadError();
+            }
+        }
+
+        private void ShowLoadError()
+        {
+            BusyBarVisibility = false;
+            Application.Current.MainPage.DisplayAlert(Brand._appName, StringHelper._somethingWentWrong, StringHelper._ok);
         }
 
         private void SetTemplateDefaults()
@@ -577,18 +593,27 @@ namespace VeldaNo.ViewModels.DetailViews
             // collections are then marshalled to the main thread below.
             await Task.Run(async () =>
             {
-                ClaimsClient clientService = new ClaimsClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
-                MasterClaimModel claims = await clientService.GetClaimsByFilters(masterId, FromDate, ToDate,
-                                                                                 ProcessDateMin, ProcessDateMax,
-                                                                                 ClaimType, ClaimNumber);
-
-                // The header list is replaced with an empty one before the main-thread block runs.
-                // So when the response is null or has no months, the list stays empty and the "no
-                // results" text is shown.
-                ClaimsHeaderList = new ObservableRangeCollection<ClaimsHeader>();
+                MasterClaimModel claims;
+                try
+                {
+                    ClaimsClient clientService = new ClaimsClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+                    claims = await clientService.GetClaimsByFilters(masterId, FromDate, ToDate,
+                                                                    ProcessDateMin, ProcessDateMax,
+                                                                    ClaimType, ClaimNumber);
+                }
+                catch (Exception)
+                {
+                    // LoadClaims is not awaited when the member changes, so a failed request is
+                    // reported here.
+                    Device.BeginInvokeOnMainThread(ShowLoadError);
+                    return;
+                }
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    // The header list is replaced with an empty one first. So when the response is
+                    // null or has no months, the list stays empty and the "no results" text is shown.
+                    ClaimsHeaderList = new ObservableRangeCollection<ClaimsHeader>();
 
                     if (claims != null)
                     {
@@ -701,13 +726,13 @@ namespace VeldaNo.ViewModels.DetailViews
 
                 List<CoveredMemberModel> enrolleeMembersList = await clientService.GetAvailableMemberList(masterId);
 
-                // Both lists are emptied on the worker thread before the results are added on the
-                // main thread, so a reload does not append to the old members.
-                MemberModelList.Clear();
-                MemberList.Clear();
-
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    // Both lists are emptied before the results are added, so a reload does not
+                    // append to the old members.
+                    MemberModelList.Clear();
+                    MemberList.Clear();
+
                     if (enrolleeMembersList.Any())
                     {
                         List<MemberModel> membersModels = new List<MemberModel>();

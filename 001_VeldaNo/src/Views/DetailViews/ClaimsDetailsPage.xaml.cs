@@ -140,14 +140,20 @@ namespace VeldaNo.Views.DetailViews
         #region Download Commands 
         private async void ViewEob(EobDownloadModel model)
         {
-            // On Android the EOB data is handed to the browser as a URI. On other platforms it is
-            // shown in a modal PDFPage, which BackPressed later pops.
-            if (Device.RuntimePlatform == Device.Android)
-                await Browser.OpenAsync(model.EobData, BrowserLaunchMode.SystemPreferred);
-            else
-                await Navigation.PushModalAsync(new PDFPage(model.EobData, model.EobTitle, ""));
-            // Cleared only after the open or push has been awaited. An exception from either call
-            // skips this line and escapes the async void method.
+            try
+            {
+                // On Android the EOB data is handed to the browser as a URI. On other platforms it is
+                // shown in a modal PDFPage, which BackPressed later pops.
+                if (Device.RuntimePlatform == Device.Android)
+                    await Browser.OpenAsync(model.EobData, BrowserLaunchMode.SystemPreferred);
+                else
+                    await Navigation.PushModalAsync(new PDFPage(model.EobData, model.EobTitle, ""));
+            }
+            catch (Exception ex)
+            {
+                ExceptionDisplay(ex, "Error occured while opening the EOB.");
+            }
+            // Cleared once the open or push has been awaited, or has failed.
             BusyBarVisibility = false;
         }
         #endregion

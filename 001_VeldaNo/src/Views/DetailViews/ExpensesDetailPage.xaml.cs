@@ -29,7 +29,7 @@ namespace VeldaNo.Views.DetailViews
 				// The selected expense is broadcast before any image work, so listeners receive it
 				// even if loading the photo later fails.
 				MessagingCenter.Send(this, "load data", selected_item);
-				if (selected_item.HasImage)
+				if (selected_item != null && selected_item.HasImage)
 				{
 					// Hidden until a non-empty source is confirmed, so a broken photo never shows
 					// over the notice.
