@@ -1,6 +1,8 @@
 using System;
 using System.Net.Http;
 using System.Text;
+using VeldaNo.Cache;
+using VeldaNo.Models;
 using Xunit;
 
 namespace VeldaNo.Tests
@@ -28,6 +30,24 @@ namespace VeldaNo.Tests
                 screen = app.Do("tap Details");
                 Assert.StartsWith("== MyBenefitMembersDetailPage", screen);
                 Assert.Contains("label \"John Smith\"\nlabel \"Street 1\"\nlabel \"12 Harbor Lane\"", screen);
+            }
+        }
+
+        [Fact]
+        public void WithoutANetworkTheBenefitsPageWarnsAndIsNotLeftBusy()
+        {
+            using (var app = new AppDriver())
+            {
+                SignInTests.ReturningDevice();
+                SignInTests.SignIn(app, "jsmith", "Summer2024!");
+                ClaimsTests.Until(app, "label #lblMemberID \"VN1001001\"");
+                app.Do("network off");
+                // Five minutes on, the member document kept since the dashboard has expired.
+                CacheDictionary<string, MasterMemberModel>.Remove("GetMemberDocument_1001");
+                app.Do("tap Benefits");
+                ClaimsTests.Until(app, "No internet connection.");
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed"));
+                Assert.DoesNotContain("busy", app.Do("answer OK"));
             }
         }
 

@@ -81,6 +81,42 @@ namespace VeldaNo.Tests
         }
 
         [Fact]
+        public void AMemberSharingThePlansNumberShowsHerCardsWhenPicked()
+        {
+            using (var app = new AppDriver())
+            {
+                // On the medical plan Eliza has no number of her own, so she shares the plan's, John's.
+                Server.Store.CoveredMembers(app.Server.Store.Member(1001)).First(c => (int)c["MemberId"] == 1002)["IndividualMemberNumber"] = null;
+                ReturningDevice();
+                SignIn(app, "jsmith", "Summer2024!");
+                ClaimsTests.Until(app, "label #lblMemberID \"VN1001001\"");
+                app.Do("tap ID Card");
+                ClaimsTests.Until(app, "row 1: New Card");
+
+                app.Do("pick pickerEnrolleeFilter Eliza Smith");
+                var screen = ClaimsTests.Until(app, "row 3: New Card | Email | Fax | (VN1001002 card 1 front)");
+                Assert.Contains("row 1: New Card | Email | Fax | (VN1001001 card 1 front)", screen);
+            }
+        }
+
+        [Fact]
+        public void WithoutANetworkTheCardsPageReportsItAndIsNotLeftBusy()
+        {
+            using (var app = new AppDriver())
+            {
+                ReturningDevice();
+                SignIn(app, "jsmith", "Summer2024!");
+                ClaimsTests.Until(app, "label #lblMemberID \"VN1001001\"");
+                app.Do("network off");
+                app.Do("tap ID Card");
+                ClaimsTests.Until(app, "Something went wrong.");
+                var screen = app.Do("answer OK");
+                Assert.StartsWith("== VirtualIDCardsPage", screen);
+                Assert.DoesNotContain("busy", screen);
+            }
+        }
+
+        [Fact]
         public void AnEmailedAndAFaxedCardReachTheOutbox()
         {
             using (var app = SignedIn("ID Card", "row 1: New Card"))

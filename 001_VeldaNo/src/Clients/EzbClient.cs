@@ -24,15 +24,14 @@ namespace VeldaNo.Clients
         }
 
         /// <summary>
-        /// The url must be a format string whose {0} takes the member number. The cache key has
-        /// only the member number, so two different urls for the same member share one cached card
-        /// for five minutes.
+        /// The url must be a format string whose {0} takes the member number. The cache key holds
+        /// both the member number and the url, so each url keeps its own card for five minutes.
         /// </summary>
         public string GetIdCard(string memberNumber, string url)
         {
             string endpoint = _baseUrl + url;
 
-            string key = $"GetIdCard_{memberNumber}";
+            string key = $"GetIdCard_{memberNumber}_{url}";
 
             // A null from the cache means a miss. A null reply from the server is stored too, so
             // it is asked for again on the next call.

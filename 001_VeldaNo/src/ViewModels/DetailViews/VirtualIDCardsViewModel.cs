@@ -66,10 +66,10 @@ namespace VeldaNo.ViewModels.DetailViews
 
             set
             {
-                // Switching to a member with the same IndividualMemberNumber does nothing, so
-                // rebinding the same member never refetches. The first assignment always passes
-                // because the backing field starts null.
-                if (_selectedMember == null || _selectedMember.IndividualMemberNumber != value.IndividualMemberNumber)
+                // Members are told apart by MemberId, as members without their own number share
+                // the plan's. Rebinding the same member, or a null from the picker, never refetches.
+                // The first assignment always passes because the backing field starts null.
+                if (value != null && (_selectedMember == null || _selectedMember.MemberId != value.MemberId))
                 {
                     _selectedMember = value;
                     OnPropertyChanged("SelectedMember");
@@ -84,7 +84,10 @@ namespace VeldaNo.ViewModels.DetailViews
 
                     // Both image caches are cleared so GetIdCard and BackFaceApiCAllAsync refetch
                     // for the new member instead of reusing the previous member's entries.
-                    FrontImageDataMapMemberList.Clear();
+                    lock (FrontImageDataMapMemberList)
+                    {
+                        FrontImageDataMapMemberList.Clear();
+                    }
                     BackImageDataMapMemberList.Clear();
 
                     // This fetches every individual member number of the selected member, not only
@@ -267,6 +270,8 @@ namespace VeldaNo.ViewModels.DetailViews
         public Dictionary<string, List<string>> FrontImageDataMapMemberList = new Dictionary<string, List<string>>();
         public Dictionary<string, List<string>> BackImageDataMapMemberList = new Dictionary<string, List<string>>();
         int _count = 0;
+        // The member numbers whose cards are shown; a fetch started for others adds none.
+        private volatile List<string> _cardMemberNumbers;
 
         /// <summary>
         /// Constructor for VirtualIDCardsViewModel, Load and validate the given data from virtualidcard api. 
@@ -318,7 +323,7 @@ namespace VeldaNo.ViewModels.DetailViews
             MemberList.Clear();
             List<CoveredMemberModel> memberList = GetAllIndividualMemberNumbersForUser();
             // A null result means the member lookup failed or found no active coverage. That
-            // method has already set the message, so nothing more is done here.
+            // method has already shown the error or set the message and hidden the busy bar.
             if (memberList == null)
                 return;
             // Checking for whether subscriber has depedents.
@@ -348,6 +353,7 @@ namespace VeldaNo.ViewModels.DetailViews
         {
             // Network calls run on a background thread. Adding to IDCard is marshalled back to the
             // main thread below.
+            _cardMemberNumbers = memberNumbers;
             Task.Run(async () =>
             {
                 try
@@ -369,8 +375,11 @@ namespace VeldaNo.ViewModels.DetailViews
                                 IsImageVisible = true;
                                 IsTextVisible = false;
                                 FrontImageStringArray = JsonConvert.DeserializeObject<string[]>(virtualIDContent);
-                                if (!FrontImageDataMapMemberList.Any(x => x.Key == memberNumber))
-                                    FrontImageDataMapMemberList.Add(memberNumber, FrontImageStringArray.ToList());
+                                lock (FrontImageDataMapMemberList)
+                                {
+                                    if (!FrontImageDataMapMemberList.Any(x => x.Key == memberNumber))
+                                        FrontImageDataMapMemberList.Add(memberNumber, FrontImageStringArray.ToList());
+                                }
                             }
                         }
 
@@ -383,6 +392,9 @@ namespace VeldaNo.ViewModels.DetailViews
                             {
                                 try
                                 {
+                                    // Another member was picked since this fetch started.
+                                    if (memberNumbers != _cardMemberNumbers)
+                                        return;
                                     List<string> _frontImageDataMapMemberList = new List<string>();
                                     // _count is a field reset per member number. Identifier
                                     // therefore restarts at 1 for each member number and matches
@@ -425,6 +437,11 @@ namespace VeldaNo.ViewModels.DetailViews
                             });
                         }
                     }
+
+                    // A fetch for a member no longer picked leaves the message and the busy bar to
+                    // the current fetch.
+                    if (memberNumbers != _cardMemberNumbers)
+                        return;
 
                     // The validation message is shown only when this run fetched no new cards. A
                     // run served entirely from the cache also counts as zero.
@@ -570,6 +587,7 @@ namespace VeldaNo.ViewModels.DetailViews
             catch (Exception ex)
             {
                 _viewInstance.ExceptionDisplay(ex, "Error occured while retreiving member numbers.");
+                _viewInstance.BusyBarVisibility = false;
                 return null;
             }
         }
@@ -621,6 +639,7 @@ namespace VeldaNo.ViewModels.DetailViews
             catch (Exception ex)
             {
                 _viewInstance.ExceptionDisplay(ex, "Error occured while retreiving member numbers.");
+                _viewInstance.BusyBarVisibility = false;
                 return null;
             }
         }

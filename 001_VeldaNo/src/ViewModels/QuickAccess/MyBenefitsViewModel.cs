@@ -89,16 +89,14 @@ namespace VeldaNo.ViewModels.QuickAccess
         private async void LoadData()
         {
             _viewInstance.BusyBarVisibility = true;
-            // Throws if "Access_Token" is absent from the application properties; the
-            // constructor's catch then handles it.
-            MemberClient client = new MemberClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
-            // The benefits request runs here on the calling thread, before the busy bar can be
-            // seen, not inside the background task below.
-            var benefits = client.GetBenefits(Convert.ToInt32(Application.Current.Properties["MasterID"]));
             await Task.Run(() =>
             {
                 try
                 {
+                    // The benefits request runs off the UI thread; a failure, or an absent
+                    // "Access_Token", is handled by the catch below.
+                    MemberClient client = new MemberClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+                    var benefits = client.GetBenefits(Convert.ToInt32(Application.Current.Properties["MasterID"]));
                     // The collection is rebuilt on the main thread because the page binds to it;
                     // the outer Task.Run returns as soon as this is queued, not when it finishes.
                     Device.BeginInvokeOnMainThread(() =>

@@ -19,13 +19,14 @@ namespace VeldaNo.Views.DetailViews
         /// </summary>
         private async void Button_Clicked_1(object sender, EventArgs e)
         {
+            ActivityIndicator activityIndicator = null;
             try
             {
                 // The button sits four parent levels below the StackLayout holding its indicator.
                 // Changing the card template's nesting makes this lookup null and the error
                 // reaches the catch.
                 var stackLayout = (sender as Button).Parent.Parent.Parent.Parent as StackLayout;
-                var activityIndicator = stackLayout.FindByName<ActivityIndicator>("activityIndicator");
+                activityIndicator = stackLayout.FindByName<ActivityIndicator>("activityIndicator");
                 activityIndicator.IsRunning = true;
                 var memberId = (sender as Button).CommandParameter as IDCardModel;
 
@@ -47,6 +48,10 @@ namespace VeldaNo.Views.DetailViews
             }
             catch (Exception ex)
             {
+                if (activityIndicator != null)
+                {
+                    activityIndicator.IsRunning = false;
+                }
                 // Failures are only reported when a connection exists. Offline errors are dropped
                 // silently here.
                 if (IsConnectedToInternet())

@@ -413,9 +413,10 @@ namespace VeldaNo.Views.DetailViews
         public async void BtnFlipIDCard_Clicked(object sender, EventArgs e)
         {
             // FlipClicked blocks a second flip while the back-face request and rotation of the
-            // first are still awaited. It is cleared only at the end of the try block.
+            // first are still awaited. It is cleared when the flip ends, also after an error.
             if (!_viewModelInstance.FlipClicked)
             {
+                View viewIndicator = null;
                 try
                 {
                     _viewModelInstance.FlipClicked = true;
@@ -423,7 +424,7 @@ namespace VeldaNo.Views.DetailViews
                     // The button's parent StackLayout must keep the card Image at child 1 and its
                     // ActivityIndicator at child 2; reordering the XAML breaks these casts.
                     var view = ((StackLayout)item.Parent).Children[1];
-                    var viewIndicator = ((StackLayout)item.Parent).Children[2];
+                    viewIndicator = ((StackLayout)item.Parent).Children[2];
                     int identifier = ((IDCardModel)((Button)sender).CommandParameter).Identifier;
                     string memberNumber = ((IDCardModel)((Button)sender).CommandParameter).MemberNumber;
                     // Stored so that flipping the enlarged view later targets the same member as
@@ -473,13 +474,18 @@ namespace VeldaNo.Views.DetailViews
                             ((Image)view).IsVisible = false;
                         }
                     }
-                    _viewModelInstance.FlipClicked = false;
-                    ((ActivityIndicator)viewIndicator).IsRunning = false;
-
                 }
                 catch (Exception ex)
                 {
                     ExceptionDisplay(ex, "Error occured while filpping the IDCard");
+                }
+                finally
+                {
+                    _viewModelInstance.FlipClicked = false;
+                    if (viewIndicator is ActivityIndicator indicator)
+                    {
+                        indicator.IsRunning = false;
+                    }
                 }
             }
         }

@@ -20,8 +20,8 @@ namespace VeldaNo.Views.QuickAccess
                 return;
             ((CollectionView)sender).SelectedItem = null;
             // The handler returns at once; the URL is built off the UI thread, and any exception
-            // there (such as an empty selection or a non-PlanDocument item) is caught by the outer
-            // handler below rather than by the event.
+            // there (such as a non-PlanDocument item) is caught by the outer handler below, which
+            // reports it on the main thread.
             Task.Run(async () =>
             {
                 try
@@ -57,12 +57,15 @@ namespace VeldaNo.Views.QuickAccess
                 }
                 catch (Exception ex)
                 {
-                    BusyBarVisibility = false;
-                    // Errors are shown only while online.
-                    if (IsConnectedToInternet())
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        ExceptionDisplay(ex, "Error occured while viewing EOB.");
-                    }
+                        BusyBarVisibility = false;
+                        // Errors are shown only while online.
+                        if (IsConnectedToInternet())
+                        {
+                            ExceptionDisplay(ex, "Error occured while viewing EOB.");
+                        }
+                    });
                 }
             });
         }

@@ -55,25 +55,34 @@ namespace VeldaNo.Views.QuickAccess
         private void PlansList_ItemTapped(object sender, SelectionChangedEventArgs e)
         {
             BusyBarVisibility = true;
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
-                // Setting SelectedItem to null raises SelectionChanged again with an empty
-                // selection. This count check makes that second event do nothing.
-                if (e.CurrentSelection.Count > 0)
+                try
                 {
-                    var item = (BenefitsPlanModel)e.CurrentSelection.FirstOrDefault();
-                    ((CollectionView)sender).SelectedItem = null;
-                    if (item != null)
+                    // Setting SelectedItem to null raises SelectionChanged again with an empty
+                    // selection. This count check makes that second event do nothing.
+                    if (e.CurrentSelection.Count > 0)
                     {
-                        // Only the exact strings "Basic Life" and "Voluntary Life" are skipped.
-                        // Any other PlanType, including a different spelling or casing, opens the
-                        // details page.
-                        if (item.PlanType != "Basic Life" && item.PlanType != "Voluntary Life")
+                        var item = (BenefitsPlanModel)e.CurrentSelection.FirstOrDefault();
+                        ((CollectionView)sender).SelectedItem = null;
+                        if (item != null)
                         {
-                            await Navigation.PushModalAsync(new MyBenefitPlansDetailPage(item));
+                            // Only the exact strings "Basic Life" and "Voluntary Life" are skipped.
+                            // Any other PlanType, including a different spelling or casing, opens the
+                            // details page.
+                            if (item.PlanType != "Basic Life" && item.PlanType != "Voluntary Life")
+                            {
+                                await Navigation.PushModalAsync(new MyBenefitPlansDetailPage(item));
+                            }
                         }
                     }
                 }
+                catch (Exception ex)
+                {
+                    ExceptionDisplay(ex, "Error occured while opening the plan details.");
+                }
+                // Hidden on every path, including a plan that opens nothing.
+                BusyBarVisibility = false;
             });
         }
 
@@ -135,6 +144,9 @@ namespace VeldaNo.Views.QuickAccess
 
                 stackMemberGradient.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._selectedBGColor);
                 stackPlanGradient.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._unSelectedBGColor);
+                // Android draws the tabs from their gradient colours.
+                stackMemberGradient.StartColor = stackMemberGradient.EndColor = stackMemberGradient.BackgroundColor;
+                stackPlanGradient.StartColor = stackPlanGradient.EndColor = stackPlanGradient.BackgroundColor;
             }
             catch (Exception ex)
             {
@@ -150,6 +162,8 @@ namespace VeldaNo.Views.QuickAccess
                 plansList.IsVisible = true;
                 stackMemberGradient.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._unSelectedBGColor);
                 stackPlanGradient.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._selectedBGColor);
+                stackMemberGradient.StartColor = stackMemberGradient.EndColor = stackMemberGradient.BackgroundColor;
+                stackPlanGradient.StartColor = stackPlanGradient.EndColor = stackPlanGradient.BackgroundColor;
             }
             catch (Exception ex)
             {
