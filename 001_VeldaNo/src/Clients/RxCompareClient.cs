@@ -26,10 +26,8 @@ namespace VeldaNo.Clients
 
             if (drugs == null)
             {
-                // Query values are not URL-encoded; a drug name with spaces or '&' is sent as
-                // written.
                 var url = $"/api/GoodRX?" +
-                          $"drugName={drugName}&isBrand={isBrand}&zipCode={zipCode}";
+                          $"drugName={System.Uri.EscapeDataString(drugName)}&isBrand={isBrand}&zipCode={zipCode}";
                 drugs = await GetDeserializedResponseAsync<GoodRxAPIModel>($"{_baseUrl}{url}", _authToken);
 
                 // A null answer is stored too, but Get cannot tell it from a miss, so a null

@@ -340,13 +340,13 @@ namespace VeldaNo.ViewModels.DetailViews
             _navigationPageItem = new PageModel
             {
                 Title = StringHelper._RxComparisionToolPageTitle,
-                TargetType = typeof(GoodRxPage)
+                TargetType = typeof(CleverRxPage)
             };
-            // Any earlier GoodRxPage entries are removed before adding this one, so the back list
+            // Any earlier CleverRxPage entries are removed before adding this one, so the back list
             // holds exactly one entry for this page type.
-            if (App.BackNavigationList.Any(m => m.TargetType == typeof(GoodRxPage)))
+            if (App.BackNavigationList.Any(m => m.TargetType == typeof(CleverRxPage)))
             {
-                App.BackNavigationList.RemoveAll(m => m.TargetType == typeof(GoodRxPage));
+                App.BackNavigationList.RemoveAll(m => m.TargetType == typeof(CleverRxPage));
                 App.BackNavigationList.Add(_navigationPageItem);
             }
             else
@@ -357,6 +357,17 @@ namespace VeldaNo.ViewModels.DetailViews
             CurrentZipCode();
 
             SetTemplateDefaults();
+
+            Subscribe();
+        }
+
+        /// <summary>
+        /// Listens for the page's "search" and "terminate subscriptions" messages; the page calls
+        /// it again each time it reappears.
+        /// </summary>
+        public void Subscribe()
+        {
+            Unsubscribe();
 
             // The handler keeps this instance alive through MessagingCenter until the page sends
             // "terminate subscriptions".
@@ -397,9 +408,8 @@ namespace VeldaNo.ViewModels.DetailViews
             // may be called off it.
             Device.BeginInvokeOnMainThread(() =>
             {
-                // When DrugPrices.prices is null, ToArray is skipped and null is passed to the
-                // collection constructor.
-                CleverRXDrugPrices = new ObservableCollection<Price>(DrugPrices.prices?.ToArray());
+                // A reply without a price list shows an empty list.
+                CleverRXDrugPrices = new ObservableCollection<Price>(DrugPrices?.prices ?? new List<Price>());
                 PricesVisible = true;
             });
         }
@@ -423,8 +433,8 @@ namespace VeldaNo.ViewModels.DetailViews
         }
 
         /// <summary>
-        /// Starts the postal code lookup without waiting for it, so the busy bar is shown and
-        /// hidden at once and ZipCode is filled in later.
+        /// Starts the postal code lookup without waiting for it; the busy bar stays until
+        /// SetZipCode has finished and ZipCode is filled in then.
         /// </summary>
         public  void CurrentZipCode()
         {
@@ -432,20 +442,26 @@ namespace VeldaNo.ViewModels.DetailViews
 
             BusyBarVisibility = true;
             SetZipCode().ConfigureAwait(false);
-            BusyBarVisibility = false;
 
         }
 
         /// <summary>
-        /// Runs the lookup on a worker thread; ZipCode is assigned from that thread.
+        /// Runs the lookup on a worker thread; ZipCode and the busy bar are set on the UI thread.
         /// </summary>
         private async Task SetZipCode()
         {
             await Task.Run(async () =>
             {
-                GooglePlaceServices googlePlacesService = new GooglePlaceServices();
-                ZipCode = await googlePlacesService.GetZipCodeAsync();
-
+                try
+                {
+                    GooglePlaceServices googlePlacesService = new GooglePlaceServices();
+                    string zipCode = await googlePlacesService.GetZipCodeAsync();
+                    Device.BeginInvokeOnMainThread(() => ZipCode = zipCode);
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() => BusyBarVisibility = false);
+                }
             });
         }
 
@@ -478,33 +494,45 @@ namespace VeldaNo.ViewModels.DetailViews
            
             await Task.Run(async () =>
             {
-                // With an empty DrugName no search runs and only the busy bar is cleared.
-                if (!string.IsNullOrEmpty(DrugName))
+                try
                 {
-                    CleverRxClient CleverClient = new CleverRxClient();
-                    CleverClient.AuthorizeClient();
-                    CleverRxDrugSearchResult cleverDrugSearchResults = CleverClient.SearchDrug(DrugName);
-                    // With no search results the structure lookup runs with an empty name.
-                    string TrueDrugName = "";
-                    if (cleverDrugSearchResults.results.Count > 0)
+                    // With an empty DrugName no search runs and only the busy bar is cleared.
+                    if (!string.IsNullOrEmpty(DrugName))
                     {
-                        TrueDrugName = cleverDrugSearchResults.results.First();
+                        CleverRxClient CleverClient = new CleverRxClient();
+                        CleverClient.AuthorizeClient();
+                        CleverRxDrugSearchResult cleverDrugSearchResults = CleverClient.SearchDrug(DrugName);
+                        // With no search results the structure lookup runs with an empty name,
+                        // finds no drug and ends in the failure alert below.
+                        string TrueDrugName = "";
+                        if (cleverDrugSearchResults.results.Count > 0)
+                        {
+                            TrueDrugName = cleverDrugSearchResults.results.First();
+                        }
+                        DrugData = CleverClient.SearchDrugStructure(TrueDrugName);
+                        List<string> tempDrugNameList = new List<string>();
+                        // The "(generic)" suffix is what PriceDrug looks for to tell generic from
+                        // brand.
+                        tempDrugNameList.Add(DrugData.generic.name + " (generic)");
+                        tempDrugNameList.Add(DrugData.brand.name);
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            DosagePickerVisibilty = true;
+                            DrugNameList = tempDrugNameList;
+                        });
                     }
-                    DrugData = CleverClient.SearchDrugStructure(TrueDrugName);
-                    // These property changes are raised from the worker thread, unlike the busy
-                    // bar below.
-                    DosagePickerVisibilty = true;
-                    List<string> tempDrugNameList = new List<string>();
-                    // The "(generic)" suffix is what PriceDrug looks for to tell generic from
-                    // brand.
-                    tempDrugNameList.Add(DrugData.generic.name + " (generic)");
-                    tempDrugNameList.Add(DrugData.brand.name);
-                    DrugNameList = tempDrugNameList;
                 }
-                Device.BeginInvokeOnMainThread(() =>
+                catch (Exception)
                 {
-                    BusyBarVisibility = false;
-                });
+                    MessagingCenter.Send<CleverRxViewModel>(this, "comparison failure");
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        BusyBarVisibility = false;
+                    });
+                }
             });
         }
     }

@@ -161,10 +161,18 @@ namespace VeldaNo.ViewModels.DetailViews
             }
             CurrentZipCode();
             SetTemplateDefaults();
-            
-            // Each construction subscribes this instance to "search". The subscriptions stay until
-            // the page sends "terminate subscriptions", so a page that skips that message leaves
-            // this view model receiving searches.
+            Subscribe();
+        }
+
+        /// <summary>
+        /// Subscribes this instance to "search"; the page calls it again each time it reappears.
+        /// </summary>
+        public void Subscribe()
+        {
+            Unsubscribe();
+
+            // The subscriptions stay until the page sends "terminate subscriptions", so a page
+            // that skips that message leaves this view model receiving searches.
             MessagingCenter.Subscribe<GoodRxPage>(this, "search", async (sender) =>
             {
                 await GetRxComparisonData().ConfigureAwait(false);
@@ -197,21 +205,26 @@ namespace VeldaNo.ViewModels.DetailViews
         public void CurrentZipCode()
         {            
             BusyBarVisibility = true;                            
-            // SetZipCode is not awaited, so the busy bar is cleared at once and ZipCode can still
-            // be null or stale when the first search runs. ConfigureAwait here only returns an
-            // awaitable that nothing awaits.
+            // SetZipCode is not awaited; it clears the busy bar once the lookup has finished.
+            // ConfigureAwait here only returns an awaitable that nothing awaits.
             SetZipCode().ConfigureAwait(false);
-            BusyBarVisibility = false;            
         }
 
         private async Task SetZipCode()
         {
-            // The lookup runs on a pool thread, so the ZipCode setter and its change notification
-            // fire off the UI thread.
+            // The lookup runs on a pool thread; ZipCode and the busy bar are set on the UI thread.
             await Task.Run(async () =>
             {
-                var googlePlacesService = new GooglePlaceServices();
-                ZipCode = await googlePlacesService.GetZipCodeAsync();
+                try
+                {
+                    var googlePlacesService = new GooglePlaceServices();
+                    var zipCode = await googlePlacesService.GetZipCodeAsync();
+                    Device.BeginInvokeOnMainThread(() => ZipCode = zipCode);
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() => BusyBarVisibility = false);
+                }
             });
         }
 
@@ -236,71 +249,82 @@ namespace VeldaNo.ViewModels.DetailViews
             
             await Task.Run(async () =>
                 {
-                    // With an empty drug name nothing is fetched. Results stay hidden and only the
-                    // busy bar is cleared.
-                    if (!string.IsNullOrEmpty(DrugName))
+                    try
                     {
-                        // This throws if no "Access_Token" entry is in the application properties.
-                        var client = new RxCompareClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
-                        // Brand and generic prices are fetched one after the other from the same
-                        // client. The flag passed as true asks for brand results and false for
-                        // generic.
-                        GoodRxAPIModel brandData = await client.GetRxComparisonResults(DrugName, true, ZipCode);
-                        GoodRxAPIModel genericData = await client.GetRxComparisonResults(DrugName, false, ZipCode);
-
-                        // Results are shown only when both lookups return data. If either is
-                        // missing, both lists and the detail fields are cleared and the page is
-                        // told with "comparison failure".
-                        if (brandData.Data != null && genericData.Data != null)
+                        // With an empty drug name nothing is fetched. Results stay hidden and only
+                        // the busy bar is cleared.
+                        if (!string.IsNullOrEmpty(DrugName))
                         {
-                            // The collections are bound to the view, so they are changed on the
-                            // main thread.
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                // Clearing before adding means a new search replaces the old
-                                // results instead of adding to them.
-                                BrandDrugList.Clear();
-                                DrugList.Clear();
-                                ResultantLayoutVisibility = true;
-                                ResultTextVisibility = false;
-                                
-                                foreach (var item in brandData.Data?.PriceDetail)
-                                {
-                                    BrandDrugList.Add(ConvertPriceDetailToCompareListModel(item));
-                                }
-                                
-                                foreach (var item in genericData.Data?.PriceDetail)
-                                {
-                                    DrugList.Add(ConvertPriceDetailToCompareListModel(item));
-                                }
+                            // This throws if no "Access_Token" entry is in the application
+                            // properties.
+                            var client = new RxCompareClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+                            // Brand and generic prices are fetched one after the other from the
+                            // same client. The flag passed as true asks for brand results and false
+                            // for generic.
+                            GoodRxAPIModel brandData = await client.GetRxComparisonResults(DrugName, true, ZipCode);
+                            GoodRxAPIModel genericData = await client.GetRxComparisonResults(DrugName, false, ZipCode);
 
-                                // This takes the first generic name the API lists, or null if any
-                                // level of that chain is missing.
-                                GenericName = genericData.Data.EquivalentDrugs?.GenericDrugs?.GenericNames?.FirstOrDefault();
-                                Quantity = genericData.Data.Quantity.ToString();
-                                Form = genericData.Data.Form;
-                                Dosage = genericData.Data.Dosage;
-                            });
-                        }
-                        else
-                        {                            
-                            // This branch runs on the pool thread, so these bound collections and
-                            // properties are changed off the UI thread.
-                            BrandDrugList.Clear();
-                            DrugList.Clear();
-                            GenericName = string.Empty;
-                            Quantity = string.Empty;
-                            Form = string.Empty;
-                            Dosage = string.Empty;
-                            MessagingCenter.Send(this, "comparison failure");
+                            // Results are shown only when both lookups return data. If either is
+                            // missing, both lists and the detail fields are cleared and the page is
+                            // told with "comparison failure".
+                            if (brandData?.Data != null && genericData?.Data != null)
+                            {
+                                // The collections are bound to the view, so they are changed on the
+                                // main thread.
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                    // Clearing before adding means a new search replaces the old
+                                    // results instead of adding to them.
+                                    BrandDrugList.Clear();
+                                    DrugList.Clear();
+                                    ResultantLayoutVisibility = true;
+                                    ResultTextVisibility = false;
+                                
+                                    foreach (var item in brandData.Data?.PriceDetail)
+                                    {
+                                        BrandDrugList.Add(ConvertPriceDetailToCompareListModel(item));
+                                    }
+                                
+                                    foreach (var item in genericData.Data?.PriceDetail)
+                                    {
+                                        DrugList.Add(ConvertPriceDetailToCompareListModel(item));
+                                    }
+
+                                    // This takes the first generic name the API lists, or null if
+                                    // any level of that chain is missing.
+                                    GenericName = genericData.Data.EquivalentDrugs?.GenericDrugs?.GenericNames?.FirstOrDefault();
+                                    Quantity = genericData.Data.Quantity.ToString();
+                                    Form = genericData.Data.Form;
+                                    Dosage = genericData.Data.Dosage;
+                                });
+                            }
+                            else
+                            {                            
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                    BrandDrugList.Clear();
+                                    DrugList.Clear();
+                                    GenericName = string.Empty;
+                                    Quantity = string.Empty;
+                                    Form = string.Empty;
+                                    Dosage = string.Empty;
+                                });
+                                MessagingCenter.Send(this, "comparison failure");
+                            }
                         }
                     }
-                    // The busy bar is cleared after every search, whatever its outcome, unless a
-                    // call above throws.
-                    Device.BeginInvokeOnMainThread(() =>
-                    {                        
-                        BusyBarVisibility = false;                        
-                    });
+                    catch (Exception)
+                    {
+                        MessagingCenter.Send(this, "comparison failure");
+                    }
+                    finally
+                    {
+                        // The busy bar is cleared after every search, whatever its outcome.
+                        Device.BeginInvokeOnMainThread(() =>
+                        {                        
+                            BusyBarVisibility = false;                        
+                        });
+                    }
                 });
         }
     }

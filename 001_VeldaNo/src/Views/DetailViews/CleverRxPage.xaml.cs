@@ -46,20 +46,6 @@ namespace VeldaNo.Views.DetailViews
 
                 // Closes the master-detail menu so the page opens without the drawer left over it.
                 MasterDetPage.MDPage.IsPresented = false;
-
-                // Both subscriptions are made here and removed in OnDisappearing; if either end
-                // changes, the page stays subscribed and handlers keep firing after it is gone.
-                MessagingCenter.Subscribe<CleverRxViewModel>(this, "back button",
-                               sender =>
-                               {
-                                   BackPressed();
-                               });
-
-                MessagingCenter.Subscribe<CleverRxViewModel>(this, "comparison failure",
-                               async sender =>
-                               {
-                                   await ComparisonFailure();
-                               });
             }
             catch (Exception e)
             {
@@ -92,9 +78,10 @@ namespace VeldaNo.Views.DetailViews
 
             if (picker != null && vm.DrugData != null && picker.SelectedItem != null)
             {
-                // Any item whose text contains "generic" in any case uses the generic dose forms;
-                // everything else, including unknown labels, uses brand.
-                if (picker.SelectedItem.ToString().ToLower().Contains("generic"))
+                // An item whose text contains a lower-case "generic", as the "(generic)" entry
+                // does, uses the generic dose forms, like the later steps; everything else,
+                // including unknown labels, uses brand.
+                if (picker.SelectedItem.ToString().Contains("generic"))
                 {
                     var forms = vm.DrugData.generic.doseForms.Select(x => x.form).ToList();
                     vm.FormList = forms;
@@ -134,13 +121,9 @@ namespace VeldaNo.Views.DetailViews
 
             if (picker != null && vm.DrugData != null && vm.SelectedDrug != null && picker.SelectedItem != null)
             {
-                // This check is case-sensitive, unlike the one in SelectedDrugChanged, so a label
-                // such as "Generic" reaches this point as brand.
                 if (vm.SelectedDrug.Contains("generic"))
                 {
                     var detailedform = vm.DrugData.generic.doseForms.Where(x => x.form == form).FirstOrDefault();
-                    // FirstOrDefault returns null when no dose form matches the picked text, and
-                    // this line then throws.
                     var strength = detailedform.dispensables.Select(x => x.strengthItem).ToList();
                     vm.StrengthList = strength;
 
@@ -233,8 +216,18 @@ namespace VeldaNo.Views.DetailViews
         public void BtnPriceDrug(object sender, EventArgs e)
         {
             var vm = (CleverRxViewModel)BindingContext;
-            // The price request runs in the view model; this handler only forwards the tap.
-            vm.PriceDrug();
+            try
+            {
+                // The price request runs in the view model; this handler only forwards the tap.
+                vm.PriceDrug();
+            }
+            catch (Exception ex)
+            {
+                if (IsConnectedToInternet())
+                {
+                    ExceptionDisplay(ex, "Error occured while retreiving the prices of the selected medicine.");
+                }
+            }
         }
 
         void BrandList_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -308,6 +301,25 @@ namespace VeldaNo.Views.DetailViews
 
             Device.OpenUri(new Uri(item.CouponUrl));
 
+        }
+
+        protected override void OnAppearing()
+        {
+            // Both sides subscribe on every appearance and are removed in OnDisappearing, so a
+            // page shown again still searches and handles its view model's messages.
+            ((CleverRxViewModel)BindingContext).Subscribe();
+            MessagingCenter.Subscribe<CleverRxViewModel>(this, "back button",
+                           sender =>
+                           {
+                               BackPressed();
+                           });
+
+            MessagingCenter.Subscribe<CleverRxViewModel>(this, "comparison failure",
+                           async sender =>
+                           {
+                               await ComparisonFailure();
+                           });
+            base.OnAppearing();
         }
 
         protected override void OnDisappearing()

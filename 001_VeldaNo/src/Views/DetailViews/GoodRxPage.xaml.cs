@@ -45,18 +45,6 @@ namespace VeldaNo.Views.DetailViews
 
                 NavigationPage.SetHasNavigationBar(this, false);
                 MasterDetPage.MDPage.IsPresented = false;
-
-                // Subscriptions are keyed to this page instance and only accept messages sent by a
-                // GoodRxViewModel.
-                MessagingCenter.Subscribe<GoodRxViewModel>(this, "back button", (sender) =>
-                {
-                    BackPressed();
-                });
-
-                MessagingCenter.Subscribe<GoodRxViewModel>(this, "comparison failure", async (sender)=>
-                {
-                    await ComparisonFailure();
-                });
             }
             catch (Exception e)
             {
@@ -172,12 +160,30 @@ namespace VeldaNo.Views.DetailViews
         }
         #endregion
         #region Protected Methods
+        protected override void OnAppearing()
+        {
+            // Both sides subscribe on every appearance, as OnDisappearing ends both, so a page
+            // shown again still searches and handles its view model's messages. Subscriptions
+            // are keyed to this page instance and only accept messages sent by a GoodRxViewModel.
+            ((GoodRxViewModel)BindingContext).Subscribe();
+            MessagingCenter.Subscribe<GoodRxViewModel>(this, "back button", (sender) =>
+            {
+                BackPressed();
+            });
+
+            MessagingCenter.Subscribe<GoodRxViewModel>(this, "comparison failure", async (sender)=>
+            {
+                await ComparisonFailure();
+            });
+            base.OnAppearing();
+        }
+
         protected override void OnDisappearing()
         {
             // Tells subscribers the page is leaving before its own subscriptions are dropped, so
             // both sides stop listening together.
             MessagingCenter.Send(this, "terminate subscriptions");
-            // These unsubscribes pair with the Subscribe calls in the constructor; without them a
+            // These unsubscribes pair with the Subscribe calls in OnAppearing; without them a
             // later page instance would also receive the messages.
             MessagingCenter.Unsubscribe<GoodRxViewModel>(this, "comparison failure");
             MessagingCenter.Unsubscribe<GoodRxViewModel>(this, "back button");
