@@ -207,9 +207,11 @@ namespace VeldaNo.Droid
 
 
                     Android.Net.Uri uri = intent.Data;
-                   var  stream = ContentResolver.OpenInputStream(intent.Data);
-                    var path = GetFilePath(uri);
-                    PickImageTaskCompletionSource.SetResult(path);
+                    using (var stream = ContentResolver.OpenInputStream(intent.Data))
+                    {
+                        var path = GetFilePath(uri);
+                        PickImageTaskCompletionSource.SetResult(path);
+                    }
                 }
                 else
                 {
@@ -233,21 +235,31 @@ namespace VeldaNo.Droid
         }
         /// <summary>
         /// Maps a picked image URI to a file path through the MediaStore _data column. For example,
-        /// a document id of "image:42" queries _id 42.
+        /// a document id of "image:42" queries _id 42. A content URI outside the media store gives
+        /// null.
         /// </summary>
         private string GetFilePath(Android.Net.Uri uri)
         {
             string p = "";
 
-            // For content URIs, the text after the last colon in the first column is used as the
-            // image _id.
+            // For content URIs, the text after the last colon of the document id (or of the _id of
+            // a media store row) is used as the image _id.
             if (uri.ToString().StartsWith("content"))
             {
                 string toSplit = "";
                 using (var c = ApplicationContext.ContentResolver.Query(uri, null, null, null, null))
                 {
-                    c.MoveToFirst();
-                    var docId = c.GetString(0);
+                    var idColumn = c?.GetColumnIndex("document_id") ?? -1;
+                    if (idColumn < 0)
+                    {
+                        idColumn = c?.GetColumnIndex("_id") ?? -1;
+                    }
+                    // Without an id or a row there is no image to look up.
+                    if (idColumn < 0 || !c.MoveToFirst())
+                    {
+                        return null;
+                    }
+                    var docId = c.GetString(idColumn);
                     toSplit = docId.Substring(docId.LastIndexOf(":") + 1);
                 }
 
@@ -258,8 +270,11 @@ namespace VeldaNo.Droid
                     // Returns null when the query gives no cursor.
                     if (cursor == null) return path;
                     var columnIndex = cursor.GetColumnIndexOrThrow(MediaStore.Images.Media.InterfaceConsts.Data);
-                    cursor.MoveToFirst();
-                    path = cursor.GetString(columnIndex);
+                    // No row matches a file outside the media store; the result stays null.
+                    if (cursor.MoveToFirst())
+                    {
+                        path = cursor.GetString(columnIndex);
+                    }
                 }
                 return path;
             }

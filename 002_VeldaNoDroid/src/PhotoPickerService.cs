@@ -100,6 +100,8 @@ namespace VeldaNo.Droid
             {
                 // quality is the JPEG level, from 0 to 100.
                 resizedImage.Compress(Bitmap.CompressFormat.Jpeg, quality, ms);
+                originalImage.Recycle();
+                resizedImage.Recycle();
                 System.GC.Collect();
                 return ms.ToArray();
             }

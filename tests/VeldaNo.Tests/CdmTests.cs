@@ -74,5 +74,41 @@ namespace VeldaNo.Tests
                 Assert.Equal(0, BarFill());
             }
         }
+
+        // Without a network the page warns, and its busy bar goes off.
+        [Fact]
+        public void OfflineThePageWarnsAndIsNoLongerBusy()
+        {
+            using (var app = new AppDriver())
+            {
+                ReturningDevice();
+                SignIn(app, "jsmith", "Summer2024!");
+                app.Do("tap Menu");
+                app.Do("network off");
+                Assert.Contains("-- alert: Warning --\nNo internet connection.", app.Do("tap Chronic Disease Management"));
+
+                var screen = app.Do("answer OK");
+                Assert.StartsWith("== HealthAndWellnessPage", screen);
+                Assert.DoesNotContain("\nbusy\n", screen);
+            }
+        }
+
+        // A disease whose link is empty: Learn More shows the error.
+        [Fact]
+        public void ALearnMoreWithoutALinkShowsTheError()
+        {
+            using (var app = new AppDriver())
+            {
+                app.Server.Store.Member(1001)["Document"]["BiometricData"]["ChronicDiseases"][1]["ChronicIllnessLink"] = "";
+                ReturningDevice();
+                SignIn(app, "jsmith", "Summer2024!");
+                app.Do("tap Menu");
+                app.Do("tap Chronic Disease Management");
+                app.Do("tap Hypertension");
+
+                Assert.Contains("-- alert: ZENRAVIA-EZ Health Guide --\nSomething went wrong.", app.Do("tap Learn More"));
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed") || e.StartsWith("open "));
+            }
+        }
     }
 }

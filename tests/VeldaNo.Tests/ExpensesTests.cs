@@ -145,6 +145,27 @@ namespace VeldaNo.Tests
             }
         }
 
+        // A picture from the Download folder is outside the media store: nothing is attached, and the gallery still works.
+        [Fact]
+        public void APictureOutsideTheMediaStoreAttachesNothing()
+        {
+            using (var app = ClaimsTests.SignedIn("Medical Expenses"))
+            {
+                ClaimsTests.Until(app, "Gulf Coast Imaging");
+                Fill(app, "Dr. Who", "12");
+                var download = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "Download", "receipt.jpg");
+                Directory.CreateDirectory(Path.GetDirectoryName(download));
+                File.Copy(Photo(), download, true);
+                app.Do("photo " + download);
+                Assert.Contains("image #attachedImage \"\"", app.Do("tap imageButton"));
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed"));
+
+                var photo = Photo();
+                app.Do("photo " + photo);
+                Assert.Contains("image #attachedImage \"" + photo + "\"", app.Do("tap imageButton"));
+            }
+        }
+
         // The doctors of the list's rows, top to bottom.
         static string[] Rows(string screen)
         {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 using static VeldaNo.Tests.SignInTests;
@@ -89,6 +90,50 @@ namespace VeldaNo.Tests
 
                 Assert.Empty(Notifications(app));
                 Assert.Equal("Telemed", (string)app.Server.Store.Data["geoFenceEvents"][0]["EventType"]);
+                app.Do("toggle Enable Location Services");
+            }
+        }
+
+        // A device whose language writes a decimal comma searches around where the member is.
+        [Fact]
+        public void WithADecimalCommaLingeringAtAPharmacyPostsTheEvent()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            using (var app = OnSettings())
+            {
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    app.Do("toggle Enable Location Services");
+                    app.Do(AtThePharmacy);
+                    app.Do(Linger);
+                }
+                finally
+                {
+                    CultureInfo.DefaultThreadCurrentCulture = culture;
+                }
+
+                Assert.Equal("Harbor Pharmacy", (string)app.Server.Store.Data["geoFenceEvents"][0]["LocationName"]);
+                app.Do("toggle Enable Location Services");
+            }
+        }
+
+        // Without a network, turning location on fails quietly: first at the settings, then (settings cached) at the place search.
+        [Fact]
+        public void WithoutANetworkTurningLocationOnKeepsTheAppRunning()
+        {
+            using (var app = OnSettings())
+            {
+                app.Do("network off");
+                app.Do("toggle Enable Location Services");
+                app.Do("toggle Enable Location Services");
+                app.Do("network on");
+                app.Do("toggle Enable Location Services");
+                app.Do("toggle Enable Location Services");
+                app.Do("network off");
+                app.Do("toggle Enable Location Services");
+
+                Assert.DoesNotContain(app.Events, e => e.StartsWith("app crashed"));
                 app.Do("toggle Enable Location Services");
             }
         }

@@ -8,6 +8,7 @@ using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -54,8 +55,15 @@ namespace VeldaNo.Services
         {
             if (value)
             {
-                await RequestLocationServicesPermissions();
-                Start();
+                try
+                {
+                    await RequestLocationServicesPermissions();
+                    Start();
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.GetExceptionMessage(ex, "Error occured while starting location services.");
+                }
             }
             else
                 Stop();
@@ -89,10 +97,8 @@ namespace VeldaNo.Services
                 var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.LocationAlways);
                 asked = false;
 
-                // Requests LocationAlways but reads the Location key; if that key is absent the
-                // result is false.
-                if (results.ContainsKey(Permission.Location))
-                    return results[Permission.Location] == PermissionStatus.Granted;
+                if (results.ContainsKey(Permission.LocationAlways))
+                    return results[Permission.LocationAlways] == PermissionStatus.Granted;
             }
 
             return false;
@@ -145,11 +151,18 @@ namespace VeldaNo.Services
 
         async static void InitializePins()
         {
-            _startPosition = await _locator.GetPositionAsync(timeout: TimeSpan.FromSeconds(5));
+            try
+            {
+                _startPosition = await _locator.GetPositionAsync(timeout: TimeSpan.FromSeconds(5));
 
-            _places = await CreateFences(_startPosition);
+                _places = await CreateFences(_startPosition);
 
-            _places = GeoLocationUtilities.FilterGooglePlacesResults(_places);
+                _places = GeoLocationUtilities.FilterGooglePlacesResults(_places);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelper.GetExceptionMessage(ex, "Error occured while loading the places to watch.");
+            }
         }
 
         public async static void Stop()
@@ -217,7 +230,11 @@ namespace VeldaNo.Services
                 if (_places != null && _places.Any())
                 {
                     //Check for close pin
-                    var pin = ReturnClosestPin(e.Position, _places.Where(p => CalculateDistanceInMeters(p.Geometry.Location.Lat, p.Geometry.Location.Lng, e.Position.Latitude, e.Position.Longitude) <= TOLERANCE).ToList());
+                    Result pin;
+                    lock (_pins)
+                    {
+                        pin = ReturnClosestPin(e.Position, _places.Where(p => CalculateDistanceInMeters(p.Geometry.Location.Lat, p.Geometry.Location.Lng, e.Position.Latitude, e.Position.Longitude) <= TOLERANCE).ToList());
+                    }
                     if (pin != null)
                     {
                         lock (_pins)
@@ -236,8 +253,11 @@ namespace VeldaNo.Services
                                         Notify(pin);
                                     // The place is dropped whether or not a notification was sent,
                                     // so it cannot trigger again until places are refreshed.
-                                    _places.Remove(pin);
-                                    _pins.Remove(pin);
+                                    lock (_pins)
+                                    {
+                                        _places.Remove(pin);
+                                        _pins.Remove(pin);
+                                    }
                                 });
                             }
 
@@ -344,8 +364,7 @@ namespace VeldaNo.Services
                 var retVal = new List<Result>();
                 foreach (var keyword in keywords)
                 {
-                    // Coordinates are formatted with the current culture's ToString.
-                    PlaceResults results = await placeServices.GetLocationsForSearchAsync(position.Latitude.ToString(), position.Longitude.ToString(), FENCEINMETERS.ToString(), keyword.Keyword, keyword.Types);
+                    PlaceResults results = await placeServices.GetLocationsForSearchAsync(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), FENCEINMETERS.ToString(), keyword.Keyword, keyword.Types);
                     retVal.AddRange(results.Results);
                 }
                 return retVal;

@@ -95,7 +95,11 @@ namespace Android.App
             var result = Result.Canceled;
             if (chosen != null && target.Action == Intent.ActionGetContent)
             {
-                data = new Intent { Data = Android.Net.Uri.Parse("content://com.android.providers.media.documents/document/image:" + Android.Provider.MediaStore.Images.Media.Add(chosen)) };
+                // A file in the Download folder comes from the downloads provider, outside the media store.
+                var downloads = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "Download") + Path.DirectorySeparatorChar;
+                data = new Intent { Data = Android.Net.Uri.Parse(chosen.StartsWith(downloads)
+                    ? "content://com.android.providers.downloads.documents/document/raw%3A" + System.Uri.EscapeDataString(chosen)
+                    : "content://com.android.providers.media.documents/document/image:" + Android.Provider.MediaStore.Images.Media.Add(chosen)) };
                 result = Result.Ok;
             }
             else if (chosen != null && target.Action == Android.Provider.MediaStore.ActionImageCapture)

@@ -35,9 +35,11 @@ namespace Android.Provider
                     _paths.Clear();
                 }
 
+                // A downloads document "raw:<path>" is the file itself.
                 internal static string PathOf(Android.Net.Uri uri)
                 {
-                    return _paths[int.Parse(DocumentsContract.GetDocumentId(uri).Split(':')[1]) - 1];
+                    var id = DocumentsContract.GetDocumentId(uri);
+                    return id.StartsWith("raw:") ? id.Substring(4) : _paths[int.Parse(id.Split(':')[1]) - 1];
                 }
 
                 internal static ICursor Query(Android.Net.Uri uri, string[] selectionArgs)
@@ -146,6 +148,10 @@ namespace Android.Graphics
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
         {
             throw new NotSupportedException("no image codec on this device stand-in");
+        }
+
+        public void Recycle()
+        {
         }
     }
 

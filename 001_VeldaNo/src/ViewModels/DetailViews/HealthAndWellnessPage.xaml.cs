@@ -318,8 +318,8 @@ namespace VeldaNo.ViewModels.DetailViews
         /// <returns></returns>
         private async Task LoadData()
         {
-            // Set before the background work starts; it is cleared only after a successful fetch,
-            // so it stays on after an error.
+            // Set before the background work starts and cleared once the fetch ends, even after an
+            // error.
             _viewInstance.BusyBarVisibility = true;
             // The API call is blocking, so it runs on a worker thread. The constructor does not
             // await LoadData, so the constructor finishes before the data arrives.
@@ -373,8 +373,6 @@ namespace VeldaNo.ViewModels.DetailViews
 
                         });
                     }
-
-                    _viewInstance.BusyBarVisibility = false;
                 }
                 catch (Exception ex)
                 {
@@ -383,6 +381,10 @@ namespace VeldaNo.ViewModels.DetailViews
                     {
                         _viewInstance.ExceptionDisplay(ex, "Error occured in validating data from heath and wellness api.");
                     }
+                }
+                finally
+                {
+                    _viewInstance.BusyBarVisibility = false;
                 }
 
             });

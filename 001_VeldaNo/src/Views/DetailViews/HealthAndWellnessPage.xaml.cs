@@ -198,13 +198,21 @@ namespace VeldaNo.Views.DetailViews
                             FontSize = 15,
                             BackgroundColor = Color.Transparent
                         };
-                        lbllinkLabel.Clicked += (s, e) =>
+                        lbllinkLabel.Clicked += async (s, e) =>
                         {
-                            _viewModelInstance.BusyBarVisibility = true;
-                            // The busy bar is turned on here and never turned off in this handler.
-                            // A null or malformed link throws inside the event handler, outside
-                            // the method's try block.
-                            Launcher.OpenAsync(new Uri(item.ChronicIllnessLink));
+                            try
+                            {
+                                _viewModelInstance.BusyBarVisibility = true;
+                                await Launcher.OpenAsync(new Uri(item.ChronicIllnessLink));
+                            }
+                            catch (Exception ex)
+                            {
+                                ExceptionDisplay(ex, "Error occured while opening the chronic disease link.");
+                            }
+                            finally
+                            {
+                                _viewModelInstance.BusyBarVisibility = false;
+                            }
                         };
                         // A zero-height, transparent element added after the link inside the
                         // description's inner layout.
