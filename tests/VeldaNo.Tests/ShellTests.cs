@@ -347,6 +347,7 @@ namespace VeldaNo.Tests
                 Assert.Contains("label #lblGroupNumber \"G5001\"", dashboard);
                 Assert.Contains("Check My Claims", dashboard);
                 Assert.DoesNotContain("-- alert", dashboard);
+                Assert.Contains("Virtual ID Cards", Rows(app.Do("tap Menu")));
             }
         }
 

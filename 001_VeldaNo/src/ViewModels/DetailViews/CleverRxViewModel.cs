@@ -373,7 +373,16 @@ namespace VeldaNo.ViewModels.DetailViews
             // "terminate subscriptions".
             MessagingCenter.Subscribe<CleverRxPage>(this, "search", async (sender) =>
             {
-                await GetRxComparisonData().ConfigureAwait(false);
+                try
+                {
+                    await GetRxComparisonData().ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    // A failed search clears the busy bar and tells the page.
+                    Device.BeginInvokeOnMainThread(() => BusyBarVisibility = false);
+                    MessagingCenter.Send(this, "comparison failure");
+                }
             });
 
             MessagingCenter.Subscribe<CleverRxPage>(this, "terminate subscriptions", (sender) =>
@@ -494,45 +503,36 @@ namespace VeldaNo.ViewModels.DetailViews
            
             await Task.Run(async () =>
             {
-                try
+                // With an empty DrugName no search runs and only the busy bar is cleared.
+                if (!string.IsNullOrEmpty(DrugName))
                 {
-                    // With an empty DrugName no search runs and only the busy bar is cleared.
-                    if (!string.IsNullOrEmpty(DrugName))
+                    CleverRxClient CleverClient = new CleverRxClient();
+                    CleverClient.AuthorizeClient();
+                    CleverRxDrugSearchResult cleverDrugSearchResults = CleverClient.SearchDrug(DrugName);
+                    // With no search results the structure lookup runs with an empty name, finds
+                    // no drug and ends in the failure alert of the "search" handler.
+                    string TrueDrugName = "";
+                    if (cleverDrugSearchResults.results.Count > 0)
                     {
-                        CleverRxClient CleverClient = new CleverRxClient();
-                        CleverClient.AuthorizeClient();
-                        CleverRxDrugSearchResult cleverDrugSearchResults = CleverClient.SearchDrug(DrugName);
-                        // With no search results the structure lookup runs with an empty name,
-                        // finds no drug and ends in the failure alert below.
-                        string TrueDrugName = "";
-                        if (cleverDrugSearchResults.results.Count > 0)
-                        {
-                            TrueDrugName = cleverDrugSearchResults.results.First();
-                        }
-                        DrugData = CleverClient.SearchDrugStructure(TrueDrugName);
-                        List<string> tempDrugNameList = new List<string>();
-                        // The "(generic)" suffix is what PriceDrug looks for to tell generic from
-                        // brand.
-                        tempDrugNameList.Add(DrugData.generic.name + " (generic)");
-                        tempDrugNameList.Add(DrugData.brand.name);
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            DosagePickerVisibilty = true;
-                            DrugNameList = tempDrugNameList;
-                        });
+                        TrueDrugName = cleverDrugSearchResults.results.First();
                     }
-                }
-                catch (Exception)
-                {
-                    MessagingCenter.Send<CleverRxViewModel>(this, "comparison failure");
-                }
-                finally
-                {
+                    DrugData = CleverClient.SearchDrugStructure(TrueDrugName);
+                    List<string> tempDrugNameList = new List<string>();
+                    // The "(generic)" suffix is what PriceDrug looks for to tell generic from
+                    // brand.
+                    tempDrugNameList.Add(DrugData.generic.name + " (generic)");
+                    tempDrugNameList.Add(DrugData.brand.name);
+                    // The pickers are bound to the view, so they are changed on the main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        BusyBarVisibility = false;
+                        DosagePickerVisibilty = true;
+                        DrugNameList = tempDrugNameList;
                     });
                 }
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    BusyBarVisibility = false;
+                });
             });
         }
     }

@@ -175,7 +175,16 @@ namespace VeldaNo.ViewModels.DetailViews
             // that skips that message leaves this view model receiving searches.
             MessagingCenter.Subscribe<GoodRxPage>(this, "search", async (sender) =>
             {
-                await GetRxComparisonData().ConfigureAwait(false);
+                try
+                {
+                    await GetRxComparisonData().ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    // A failed search clears the busy bar and tells the page.
+                    Device.BeginInvokeOnMainThread(() => BusyBarVisibility = false);
+                    MessagingCenter.Send(this, "comparison failure");
+                }
             });
             
             MessagingCenter.Subscribe<GoodRxPage>(this, "terminate subscriptions", (sender) =>
@@ -249,82 +258,72 @@ namespace VeldaNo.ViewModels.DetailViews
             
             await Task.Run(async () =>
                 {
-                    try
+                    // With an empty drug name nothing is fetched. Results stay hidden and only the
+                    // busy bar is cleared.
+                    if (!string.IsNullOrEmpty(DrugName))
                     {
-                        // With an empty drug name nothing is fetched. Results stay hidden and only
-                        // the busy bar is cleared.
-                        if (!string.IsNullOrEmpty(DrugName))
+                        // This throws if no "Access_Token" entry is in the application properties.
+                        var client = new RxCompareClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+                        // Brand and generic prices are fetched one after the other from the same
+                        // client. The flag passed as true asks for brand results and false for
+                        // generic.
+                        GoodRxAPIModel brandData = await client.GetRxComparisonResults(DrugName, true, ZipCode);
+                        GoodRxAPIModel genericData = await client.GetRxComparisonResults(DrugName, false, ZipCode);
+
+                        // Results are shown only when both lookups return data. If either is
+                        // missing, both lists and the detail fields are cleared and the page is
+                        // told with "comparison failure".
+                        if (brandData?.Data != null && genericData?.Data != null)
                         {
-                            // This throws if no "Access_Token" entry is in the application
-                            // properties.
-                            var client = new RxCompareClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
-                            // Brand and generic prices are fetched one after the other from the
-                            // same client. The flag passed as true asks for brand results and false
-                            // for generic.
-                            GoodRxAPIModel brandData = await client.GetRxComparisonResults(DrugName, true, ZipCode);
-                            GoodRxAPIModel genericData = await client.GetRxComparisonResults(DrugName, false, ZipCode);
-
-                            // Results are shown only when both lookups return data. If either is
-                            // missing, both lists and the detail fields are cleared and the page is
-                            // told with "comparison failure".
-                            if (brandData?.Data != null && genericData?.Data != null)
+                            // The collections are bound to the view, so they are changed on the
+                            // main thread.
+                            Device.BeginInvokeOnMainThread(() =>
                             {
-                                // The collections are bound to the view, so they are changed on the
-                                // main thread.
-                                Device.BeginInvokeOnMainThread(() =>
+                                // Clearing before adding means a new search replaces the old
+                                // results instead of adding to them.
+                                BrandDrugList.Clear();
+                                DrugList.Clear();
+                                ResultantLayoutVisibility = true;
+                                ResultTextVisibility = false;
+                                
+                                foreach (var item in brandData.Data?.PriceDetail)
                                 {
-                                    // Clearing before adding means a new search replaces the old
-                                    // results instead of adding to them.
-                                    BrandDrugList.Clear();
-                                    DrugList.Clear();
-                                    ResultantLayoutVisibility = true;
-                                    ResultTextVisibility = false;
+                                    BrandDrugList.Add(ConvertPriceDetailToCompareListModel(item));
+                                }
                                 
-                                    foreach (var item in brandData.Data?.PriceDetail)
-                                    {
-                                        BrandDrugList.Add(ConvertPriceDetailToCompareListModel(item));
-                                    }
-                                
-                                    foreach (var item in genericData.Data?.PriceDetail)
-                                    {
-                                        DrugList.Add(ConvertPriceDetailToCompareListModel(item));
-                                    }
+                                foreach (var item in genericData.Data?.PriceDetail)
+                                {
+                                    DrugList.Add(ConvertPriceDetailToCompareListModel(item));
+                                }
 
-                                    // This takes the first generic name the API lists, or null if
-                                    // any level of that chain is missing.
-                                    GenericName = genericData.Data.EquivalentDrugs?.GenericDrugs?.GenericNames?.FirstOrDefault();
-                                    Quantity = genericData.Data.Quantity.ToString();
-                                    Form = genericData.Data.Form;
-                                    Dosage = genericData.Data.Dosage;
-                                });
-                            }
-                            else
-                            {                            
-                                Device.BeginInvokeOnMainThread(() =>
-                                {
-                                    BrandDrugList.Clear();
-                                    DrugList.Clear();
-                                    GenericName = string.Empty;
-                                    Quantity = string.Empty;
-                                    Form = string.Empty;
-                                    Dosage = string.Empty;
-                                });
-                                MessagingCenter.Send(this, "comparison failure");
-                            }
+                                // This takes the first generic name the API lists, or null if any
+                                // level of that chain is missing.
+                                GenericName = genericData.Data.EquivalentDrugs?.GenericDrugs?.GenericNames?.FirstOrDefault();
+                                Quantity = genericData.Data.Quantity.ToString();
+                                Form = genericData.Data.Form;
+                                Dosage = genericData.Data.Dosage;
+                            });
+                        }
+                        else
+                        {                            
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                BrandDrugList.Clear();
+                                DrugList.Clear();
+                                GenericName = string.Empty;
+                                Quantity = string.Empty;
+                                Form = string.Empty;
+                                Dosage = string.Empty;
+                            });
+                            MessagingCenter.Send(this, "comparison failure");
                         }
                     }
-                    catch (Exception)
-                    {
-                        MessagingCenter.Send(this, "comparison failure");
-                    }
-                    finally
-                    {
-                        // The busy bar is cleared after every search, whatever its outcome.
-                        Device.BeginInvokeOnMainThread(() =>
-                        {                        
-                            BusyBarVisibility = false;                        
-                        });
-                    }
+                    // The busy bar is cleared after every search that does not throw; the "search"
+                    // handler clears it after one that does.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {                        
+                        BusyBarVisibility = false;                        
+                    });
                 });
         }
     }

@@ -124,7 +124,8 @@ namespace VeldaNo.ViewModels.MasterDetail
             this.SetHasMarqueeHealth(document);
             this.SetHasCleverHealth(document);
             MenuItems = new ObservableCollection<MasterModel>();
-            var mobilePages = s.GetMobilePages(primaryPlanModel.GroupNumber);
+            // Without a primary plan, the first plan's group is used, as on the dashboard.
+            var mobilePages = s.GetMobilePages(primaryPlanModel?.GroupNumber ?? document.Plan.FirstOrDefault()?.GroupNumber);
 
             // The order of these calls is the order of the side menu, with DORDEREL first and networks
             // last.
