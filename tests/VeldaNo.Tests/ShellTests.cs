@@ -348,6 +348,9 @@ namespace VeldaNo.Tests
                 Assert.Contains("Check My Claims", dashboard);
                 Assert.DoesNotContain("-- alert", dashboard);
                 Assert.Contains("Virtual ID Cards", Rows(app.Do("tap Menu")));
+                var dorderel = app.Do("tap DORDEREL");
+                Assert.Contains("Contact a Coach", dorderel);
+                Assert.DoesNotContain("-- alert", dorderel);
             }
         }
 

@@ -172,7 +172,8 @@ namespace VeldaNo.ViewModels.DetailViews
                     var memberClient =
                         new MemberClient(APIHelper._baseUrl, Xamarin.Forms.Application.Current.Properties["Access_Token"].ToString());
                     var memberPrimaryValue = memberClient.GetMemberPrimaryValue(masterId);
-                    var mobilePages = memberClient.GetMobilePages(memberPrimaryValue.GroupNumber);
+                    // Without a primary plan, the first plan's group is used, as on the dashboard.
+                    var mobilePages = memberClient.GetMobilePages(memberPrimaryValue?.GroupNumber ?? document.Plan.FirstOrDefault()?.GroupNumber);
 
                     // The order here is the order shown on screen. Coach, DNA and biometric
                     // screening come first. Telemedicine, when the plan allows it, comes next,
