@@ -46,7 +46,7 @@ namespace VeldaNo.Clients
 
         protected T GetDeserializedResponse<T>(string url, string authToken)
         {
-            return Deserialize<T>(GetHttpResponseAsString2(url, authToken));
+            return Deserialize<T>(GetHttpResponseAsString(url, authToken));
         }
 
         protected async Task<T> GetDeserializedResponseAsync<T>(string url, string authToken)
@@ -57,7 +57,7 @@ namespace VeldaNo.Clients
         /// <summary>
         /// Returns the raw body of a GET, or null when the reply is not a success.
         /// </summary>
-        protected string GetHttpResponseAsString2(string url, string authToken)
+        protected string GetHttpResponseAsString(string url, string authToken)
         {
             // Blocks the calling thread (often the UI thread); no continuation inside needs it.
             return SendAsync(HttpMethod.Get, url, authToken, null).ConfigureAwait(false).GetAwaiter().GetResult();

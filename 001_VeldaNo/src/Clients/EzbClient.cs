@@ -38,7 +38,7 @@ namespace VeldaNo.Clients
             var response = CacheDictionary<string, string>.Get(key);
             if (response == null)
             {
-                response = GetHttpResponseAsString2(String.Format(endpoint, memberNumber), _authToken);
+                response = GetHttpResponseAsString(String.Format(endpoint, memberNumber), _authToken);
                 CacheDictionary<string, string>.Store(key, response, TimeSpan.FromMinutes(5));
             }
             return response;
@@ -54,7 +54,7 @@ namespace VeldaNo.Clients
 
             if (response == null)
             {
-                response = GetHttpResponseAsString2(String.Format(endpoint, memberNumber), _authToken);
+                response = GetHttpResponseAsString(String.Format(endpoint, memberNumber), _authToken);
                 CacheDictionary<string, string>.Store(key, response, TimeSpan.FromMinutes(5));
             }
             return response;
@@ -70,7 +70,7 @@ namespace VeldaNo.Clients
 
             if (response == null)
             {
-                response = GetHttpResponseAsString2(String.Format(endpoint, memberNumber), _authToken);
+                response = GetHttpResponseAsString(String.Format(endpoint, memberNumber), _authToken);
                 CacheDictionary<string, string>.Store(key, response, TimeSpan.FromMinutes(5));
             }
             return response;

@@ -31,7 +31,7 @@ namespace VeldaNo.Clients
                 return string.Empty;
             }
 
-            string res = GetHttpResponseAsString2(url, _authToken);
+            string res = GetHttpResponseAsString(url, _authToken);
 
             return res;
         }
