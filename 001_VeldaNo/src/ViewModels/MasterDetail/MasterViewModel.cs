@@ -104,12 +104,12 @@ namespace VeldaNo.ViewModels.MasterDetail
 
             // The member ID and access token are read from application properties set elsewhere; a
             // missing key throws here, before any menu is built.
-            int upi = Convert.ToInt32(Application.Current.Properties["MasterID"]);
+            int masterId = Convert.ToInt32(Application.Current.Properties["MasterID"]);
 
-            var s = new MemberClient(Helpers.APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+            var memberClient = new MemberClient(Helpers.APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
 
-            var document = s.GetMemberDocument(upi);
-            var primaryPlanModel = s.GetMemberPrimaryValue(upi);
+            var document = memberClient.GetMemberDocument(masterId);
+            var primaryPlanModel = memberClient.GetMemberPrimaryValue(masterId);
             // The Set* calls must run before the Add* calls below, because every Add* method reads
             // the flags they set.
             this.SetHasKeyCare(document);
@@ -125,7 +125,7 @@ namespace VeldaNo.ViewModels.MasterDetail
             this.SetHasCleverHealth(document);
             MenuItems = new ObservableCollection<MasterModel>();
             // Without a primary plan, the first plan's group is used, as on the dashboard.
-            var mobilePages = s.GetMobilePages(primaryPlanModel?.GroupNumber ?? document.Plan.FirstOrDefault()?.GroupNumber);
+            var mobilePages = memberClient.GetMobilePages(primaryPlanModel?.GroupNumber ?? document.Plan.FirstOrDefault()?.GroupNumber);
 
             // The order of these calls is the order of the side menu, with DORDEREL first and networks
             // last.
@@ -193,11 +193,11 @@ namespace VeldaNo.ViewModels.MasterDetail
                 string cleverRxStringLink = StringHelper._cleverRxDetailedLink;
                 // The logo follows the exact brand name; any brand other than the two named here
                 // gets the ZENRAVIA logo.
-                string Logo = Brand._appName == "DORDEREL-EZ Health Guide" ? StringHelper._DORDERELLogoForCleverRx : Brand._appName == "SELDELIX-EZ Health Guide" ? StringHelper._SELDELIXLogoForCleverRx : StringHelper._ZENRAVIALogoForCleverRx;
+                string logo = Brand._appName == "DORDEREL-EZ Health Guide" ? StringHelper._DORDERELLogoForCleverRx : Brand._appName == "SELDELIX-EZ Health Guide" ? StringHelper._SELDELIXLogoForCleverRx : StringHelper._ZENRAVIALogoForCleverRx;
                 // The link template takes ten positional arguments, in the order given here:
                 // colours without the leading "#" and the logo twice. For example, "#1A2B3C"
                 // becomes "1A2B3C".
-                cleverRxStringLink = string.Format(cleverRxStringLink, Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._label1Color.Replace("#", ""), Brand.Colors._label1Color.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), Logo, Logo);
+                cleverRxStringLink = string.Format(cleverRxStringLink, Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._backgroundColor.Replace("#", ""), Brand.Colors._label1Color.Replace("#", ""), Brand.Colors._label1Color.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), Brand.Colors._secondaryColor.Replace("#", ""), logo, logo);
                 this.MenuItems.Add(new MasterModel { HeaderTargetType = null, Information = AppResources.RXComparison, LinkType = MenuLinkType.External, Redirect = cleverRxStringLink, BrandName = Brand._appName, FirebaseID = "RxComparisionOpen" });
             }
         }
@@ -238,9 +238,7 @@ namespace VeldaNo.ViewModels.MasterDetail
         private void SetHasAccumulators()
         {
             // Accumulators are always enabled for every member.
-            bool hasAccumulator = true;
-
-            this.hasAccumulators = hasAccumulator;
+            this.hasAccumulators = true;
         }
 
         private void SetHasExpenses()
@@ -342,8 +340,8 @@ namespace VeldaNo.ViewModels.MasterDetail
         {
             // Items are de-duplicated by their Information text, so a second service with the same
             // label is dropped and the first one's link is kept.
-            var model = MenuItems.Where(x => x.Information == information).Any();
-            if (!model)
+            var exists = MenuItems.Where(x => x.Information == information).Any();
+            if (!exists)
             {
                 string netCoreEventName = "";
                 switch (information)
