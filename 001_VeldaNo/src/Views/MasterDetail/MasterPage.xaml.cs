@@ -70,25 +70,25 @@ namespace VeldaNo.Views.MasterDetail
 
                     if(string.IsNullOrEmpty(((MasterModel)e.Item).Redirect))
                     {
-                        string baseUrl;
+                        string appUri;
                         if(Device.RuntimePlatform == Device.Android)
                         {
-                            baseUrl = StringHelper._MDLivePackageNameAndroid;
+                            appUri = StringHelper._MDLivePackageNameAndroid;
                         }
                         else
                         {
-                            baseUrl = StringHelper._MDLivePackageNameIOS + StringHelper._colon + StringHelper._forwardDoubleSlash;
+                            appUri = StringHelper._MDLivePackageNameIOS + StringHelper._colon + StringHelper._forwardDoubleSlash;
                         }
 
-                        DependencyService.Get<IExternalApplication>().OpenExternalApplication(baseUrl);
+                        DependencyService.Get<IExternalApplication>().OpenExternalApplication(appUri);
                     }
                     else
                     {
-                        var brand = (MasterModel)e.Item;
+                        var menuItem = (MasterModel)e.Item;
 
                         try
                         {
-                            Device.OpenUri(new Uri(brand.Redirect + (brand.Redirect.Contains("?") ? "&" : "?") + "auth=" + Application.Current.Properties["Access_Token"].ToString()));
+                            Device.OpenUri(new Uri(menuItem.Redirect + (menuItem.Redirect.Contains("?") ? "&" : "?") + "auth=" + Application.Current.Properties["Access_Token"].ToString()));
                         }
                         catch(Exception ex)
                         {
