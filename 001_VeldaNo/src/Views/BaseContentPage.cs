@@ -123,7 +123,7 @@ namespace VeldaNo.Views
                     await DisplayAlert(Brand._appName, StringHelper._somethingWentWrong, StringHelper._ok);
                 });
 
-                ErrorLogModel _logObj = new ErrorLogModel();
+                ErrorLogModel errorLog = new ErrorLogModel();
 
                 // Client and host details are static, so they are built once and shared by every
                 // page.
@@ -144,13 +144,13 @@ namespace VeldaNo.Views
                     };
                 }
 
-                _logObj.Client = _client;
-                _logObj.Host = _host;
-                _logObj.Message = message;
-                _logObj.Exception = exceptionObject;
+                errorLog.Client = _client;
+                errorLog.Host = _host;
+                errorLog.Message = message;
+                errorLog.Exception = exceptionObject;
 
-                APIService _service = new APIService(APIHelper._baseUrl, null);
-                _service.Post(_logObj, APIHelper._errorLogger, StringHelper._jsonContentType);
+                APIService service = new APIService(APIHelper._baseUrl, null);
+                service.Post(errorLog, APIHelper._errorLogger, StringHelper._jsonContentType);
             }
         }
     }
