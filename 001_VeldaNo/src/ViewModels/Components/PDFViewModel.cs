@@ -13,10 +13,10 @@ namespace VeldaNo.ViewModels.Components
         /// <summary>
         /// Constructor for PDFViewModel class
         /// </summary>
-        /// <param name="PDFPage">Instance of PDFPage</param>
-        public PDFViewModel(PDFPage PDFPage)
+        /// <param name="pdfPage">Instance of PDFPage</param>
+        public PDFViewModel(PDFPage pdfPage)
         {
-            _viewInstance = PDFPage;
+            _viewInstance = pdfPage;
             SetTemplateDefaults();
         }
 
