@@ -58,14 +58,12 @@ namespace VeldaNo.Services
 
 					if (response.IsSuccessStatusCode)
 					{
-						string result = await response.Content.ReadAsStringAsync();
-						return JsonConvert.DeserializeObject<T>(result);
+						return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
 					}
 					else
 					{
 						// On a non-success status the response body becomes the exception message.
-						string message = await response.Content.ReadAsStringAsync();
-						throw new Exception(message);
+						throw new Exception(await response.Content.ReadAsStringAsync());
 					}
 				}
 			}
@@ -99,17 +97,15 @@ namespace VeldaNo.Services
 
 					if (response.IsSuccessStatusCode)
 					{
-						string res = await response.Content.ReadAsStringAsync();
+						await response.Content.ReadAsStringAsync();
 					}
 					else
 					{
-						string message = await response.Content.ReadAsStringAsync();
-						throw new Exception(message);
+						throw new Exception(await response.Content.ReadAsStringAsync());
 					}
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
-					string reason = ex.ToString();
 				}
 			}
 		}
@@ -132,13 +128,11 @@ namespace VeldaNo.Services
 
 					if (response.IsSuccessStatusCode)
 					{
-						string res = await response.Content.ReadAsStringAsync();
-						return JsonConvert.DeserializeObject<U>(res);
+						return JsonConvert.DeserializeObject<U>(await response.Content.ReadAsStringAsync());
 					}
 					else
 					{
-						string message = await response.Content.ReadAsStringAsync();
-						throw new Exception(message);
+						throw new Exception(await response.Content.ReadAsStringAsync());
 					}
 				}
 			}
