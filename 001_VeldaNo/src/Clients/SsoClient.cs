@@ -42,8 +42,7 @@ namespace VeldaNo.Clients
             // The id is appended to the path unescaped, so it must already be a valid path
             // segment.
             string getUrl = _baseUrl + "/api/2.0/account/Profile/" + userId;
-            var profilePayload = GetDeserializedResponse<ProfileModel>(getUrl, _authToken);
-            return profilePayload;
+            return GetDeserializedResponse<ProfileModel>(getUrl, _authToken);
         }
 
         public string UpdateEmailAddressForUser(string userId, string email)
@@ -53,10 +52,9 @@ namespace VeldaNo.Clients
             if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
             // Email comes before the user id in the path, both unescaped; characters such as '/'
             // or '?' in the address would change the route.
-            string postUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
-            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+            string getUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
 
-            return response;
+            return GetDeserializedResponse<string>(getUrl, _authToken);
         }
 
         /// <summary>
@@ -74,18 +72,17 @@ namespace VeldaNo.Clients
         public async Task<string> UpdateEmailAddressForUserAsync(string userId, string email)
         {
             if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
-            string postUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
+            string getUrl = _baseUrl + "/api/2.0/account/ResetIsEmailVerifiedUpdatingEmail/" + email + "/" + userId;
 
-            return await GetDeserializedResponseAsync<string>(postUrl, _authToken);
+            return await GetDeserializedResponseAsync<string>(getUrl, _authToken);
         }
 
         public string SendResetPasswordLinkForUser(string email)
         {
             if (string.IsNullOrEmpty(email)) return string.Empty;
-            string postUrl = _baseUrl + "/api/2.0/account/ResetPassword?emailOrUserName=" + Uri.EscapeDataString(email);
-            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+            string getUrl = _baseUrl + "/api/2.0/account/ResetPassword?emailOrUserName=" + Uri.EscapeDataString(email);
 
-            return response;
+            return GetDeserializedResponse<string>(getUrl, _authToken);
         }
 
         /// <summary>
@@ -100,10 +97,9 @@ namespace VeldaNo.Clients
             if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(email)) return string.Empty;
             // The flag is sent as bool.ToString(), which gives "True" or "False" with a capital
             // letter.
-            string postUrl = _baseUrl + "/api/2.0/account/UpdateProfileForUserFromMobile" + "/" + email + "/" + userId + "/" + paperlessEOBConsent.ToString();
-            var response = GetDeserializedResponse<string>(postUrl, _authToken);
+            string getUrl = _baseUrl + "/api/2.0/account/UpdateProfileForUserFromMobile" + "/" + email + "/" + userId + "/" + paperlessEOBConsent.ToString();
 
-            return response;
+            return GetDeserializedResponse<string>(getUrl, _authToken);
         }
         #endregion Methods
     }
