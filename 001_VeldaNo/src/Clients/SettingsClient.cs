@@ -42,8 +42,8 @@ namespace VeldaNo.Clients
         {
             // A null model or a MasterId of zero is ignored, so no request is made.
             if (model == null || model.MasterId == 0) return;
-            var getUrl = _baseUrl + APIHelper._memberSettings;
-            var responseObj = PostDeserializedResponse<UserSettingsModel, HttpResponseMessage>(getUrl, _authToken, model);
+            var postUrl = _baseUrl + APIHelper._memberSettings;
+            PostDeserializedResponse<UserSettingsModel, HttpResponseMessage>(postUrl, _authToken, model);
 
             // destroy cache cause this can update the count for the notifications.
             var cacheKey = $"{nameof(GetSettings)}_{model.MasterId}";
