@@ -80,13 +80,13 @@ namespace VeldaNo.ViewModels.Authentication
                     {
                         string res = await response.Content.ReadAsStringAsync();
 
-                        TokenModel _userValues = JsonConvert.DeserializeObject<TokenModel>(res);
+                        TokenModel tokenReply = JsonConvert.DeserializeObject<TokenModel>(res);
                         var handler = new JwtSecurityTokenHandler();
 
                         // The token is only parsed here to read its subject and claims.
-                        JwtSecurityToken JST = handler.ReadToken(_userValues.access_token.ToString()) as JwtSecurityToken;
-                        string masterID = JST.Subject;
-                        var claims = JST.Claims;
+                        JwtSecurityToken jwt = handler.ReadToken(tokenReply.access_token.ToString()) as JwtSecurityToken;
+                        string masterID = jwt.Subject;
+                        var claims = jwt.Claims;
 
                         if (claims != null)
                         {
@@ -137,11 +137,11 @@ namespace VeldaNo.ViewModels.Authentication
 
                         //Save bearer token, login time and expiry
 
-                        Application.Current.Properties["Access_Token"] = _userValues.access_token;
+                        Application.Current.Properties["Access_Token"] = tokenReply.access_token;
                         // Stored as local time in the current culture's format, so whatever reads
                         // it back must parse it the same way.
                         Application.Current.Properties["Login_Time"] = DateTime.Now.ToString();
-                        Application.Current.Properties["ExpiryInMinutes"] = _userValues.expires_in;
+                        Application.Current.Properties["ExpiryInMinutes"] = tokenReply.expires_in;
 
                         //store username and password securely
                         await SecureStorage.SetAsync("Username", authentication.UserName);
