@@ -129,15 +129,14 @@ namespace VeldaNo.Views.Authentication
                 EnableButtons();
                 // Validates the bound Email rather than entryEmail.Text, matching
                 // case-insensitively against the shared pattern.
-                bool validate = Regex.IsMatch(_viewModelInstance.Email, StringHelper._emailRegex,
+                bool isEmailValid = Regex.IsMatch(_viewModelInstance.Email, StringHelper._emailRegex,
                                    RegexOptions.IgnoreCase);
-                if (validate)
+                if (isEmailValid)
                 {
-                    var inputEmail = _viewModelInstance.Email.ToString();
                     // Runs without await, so the click handler returns before the request
                     // completes; DisableButtons then locks the entry and button until a reply or
                     // error arrives.
-                    SendResetUsernameLinkAsync(inputEmail);
+                    SendResetUsernameLinkAsync(_viewModelInstance.Email);
                     DisableButtons();
                 }
                 else
