@@ -111,7 +111,7 @@ namespace VeldaNo.Views.Authentication
         {
             try
             {
-                var addr = new System.Net.Mail.MailAddress(email);
+                new System.Net.Mail.MailAddress(email);
                 return true;
             }
             catch

@@ -271,9 +271,9 @@ namespace VeldaNo.Views.Authentication
                     // The icon is picked from the state before the flip: revealing shows EyeSlash,
                     // hiding brings back EyeSmall.
                     if (lblShowSecurityNumber.IsVisible)
-                        btnShowPasswordIcon.Image = (FileImageSource)_viewModelInstance.Brand.Images.EyeSmall;
+                        btnShowPasswordIcon.Image = _viewModelInstance.Brand.Images.EyeSmall;
                     else
-                        btnShowPasswordIcon.Image = (FileImageSource)_viewModelInstance.Brand.Images.EyeSlash;
+                        btnShowPasswordIcon.Image = _viewModelInstance.Brand.Images.EyeSlash;
                     lblShowSecurityNumber.IsVisible = !lblShowSecurityNumber.IsVisible;
                 }
             }

@@ -31,7 +31,7 @@ namespace VeldaNo.Views.WalkThrough
             {
                 // Any failure is turned into a message and does not propagate. The page can still
                 // appear, possibly without its view model.
-                string message = Helpers.ExceptionHelper.GetExceptionMessage(ex, "Error occured while initializing welcome page.");
+                Helpers.ExceptionHelper.GetExceptionMessage(ex, "Error occured while initializing welcome page.");
             }
         }
 
@@ -44,7 +44,7 @@ namespace VeldaNo.Views.WalkThrough
             }
             catch (Exception ex)
             {
-                string message = Helpers.ExceptionHelper.GetExceptionMessage(ex, "Error occured while navigating to walkthrough page.");
+                Helpers.ExceptionHelper.GetExceptionMessage(ex, "Error occured while navigating to walkthrough page.");
             }
         }
     }
