@@ -124,17 +124,17 @@ namespace VeldaNo.Views.QuickAccess
             // Unsubscribes before going back so a later "back button" message does not reach this
             // page.
             MessagingCenter.Unsubscribe<SettingsViewModel>(this, "back button");
-            bool result = this.OnBackButtonPressed();
+            this.OnBackButtonPressed();
         }
 
         private async void BtnBiometricData_Clicked(object sender, EventArgs e)
         {
             // The accept button reads "No" and cancel reads "Yes", so the result is true when the
             // member picks "No" and false when they pick "Yes".
-            var toRemove = await this.DisplayAlert("Biometric login data", "Are you sure you want to remove biometric login data?", "No", "Yes");
+            var keepData = await this.DisplayAlert("Biometric login data", "Are you sure you want to remove biometric login data?", "No", "Yes");
 
             // A false result means the member confirmed removal with "Yes".
-            if (!toRemove)
+            if (!keepData)
             {
                 bioSeparator.IsVisible = false;
                 bioBtn.IsVisible = false;
