@@ -645,8 +645,8 @@ namespace VeldaNo.ViewModels.DetailViews
         {
             // A missing key counts as false. Saved settings are applied only when the walkthrough
             // was not shown, and a null settings object changes nothing.
-            bool _isIntroductionShown = Application.Current.Properties.ContainsKey("isWalkthroughScreen") && (bool)Application.Current.Properties["isWalkthroughScreen"];
-            if (settings != null && !_isIntroductionShown)
+            bool isIntroductionShown = Application.Current.Properties.ContainsKey("isWalkthroughScreen") && (bool)Application.Current.Properties["isWalkthroughScreen"];
+            if (settings != null && !isIntroductionShown)
             {
                 // Each setting is assigned only when it differs, so the setters, and anything they
                 // trigger, do not run for unchanged values.

@@ -59,7 +59,7 @@ namespace VeldaNo.Views.DetailViews {
                 MasterDetPage.MDPage.IsPresented = false;
 
                 // Work around a processing bug in CollectionView <-- making it do OnItemSelected is why.
-                dashboardMenu.SelectionChanged += ListView_ItemTapped;
+                dashboardMenu.SelectionChanged += DashboardMenu_SelectionChanged;
 
                 this.BusyBarVisibility = false;
 
@@ -104,7 +104,7 @@ namespace VeldaNo.Views.DetailViews {
             gridMessage.IsVisible = false;
         }
 
-        private void ListView_ItemTapped(object sender, SelectionChangedEventArgs e) {
+        private void DashboardMenu_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             try {       
                 // Ignore re-selection of item
                 if (!itemSelected) {
@@ -240,8 +240,7 @@ namespace VeldaNo.Views.DetailViews {
             client.DefaultRequestHeaders.Add("X-UA-Appkey", XUAAppKey);
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             var syncResult = await client.PostAsync(url, content);
-            var response = syncResult.Content.ReadAsStringAsync();
-            return response;
+            return syncResult.Content.ReadAsStringAsync();
         }
         private static async Task<Task<string>> RegisterOpenChannel() {
             var masterId = Application.Current.Properties["MasterID"].ToString();
@@ -262,8 +261,7 @@ namespace VeldaNo.Views.DetailViews {
             client.DefaultRequestHeaders.Add("X-UA-Appkey", XUAAppKey);
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             var syncResult = await client.PostAsync(url, content);
-            var test = syncResult.Content.ReadAsStringAsync();
-            return test;
+            return syncResult.Content.ReadAsStringAsync();
         }
     }
 }
