@@ -335,7 +335,7 @@ namespace VeldaNo.ViewModels.DetailViews
                 // Changing the selected member immediately starts a claims reload for that member
                 // and does not wait for it. The name is mapped back to a member id, and a name not
                 // in MemberModelList gives id 0.
-                LoadClaims(GetMemberFromMemberListByMasterId(value));
+                LoadClaims(GetMemberIdByName(value));
             }
         }
 
@@ -496,7 +496,7 @@ namespace VeldaNo.ViewModels.DetailViews
                 // A page left through the menu or Home never sends "terminate subscriptions", so
                 // only the page bound to this view model is served.
                 if (sender.BindingContext == this)
-                    await LoadClaims(GetMemberFromMemberListByMasterId(SelectedUsername));
+                    await LoadClaims(GetMemberIdByName(SelectedUsername));
             });
 
             MessagingCenter.Subscribe<ClaimsPage>(this, "toggle claim number", (sender) =>
@@ -669,11 +669,9 @@ namespace VeldaNo.ViewModels.DetailViews
 
                                 // Duplicates within one month are removed by the same ClaimsModel
                                 // equality before they become the header's rows.
-                                var cmList = month.Claims.Select(s => s)
+                                header.AddRange(month.Claims.Select(s => s)
                                           .Distinct()
-                                          .ToList();
-
-                                header.AddRange(cmList);
+                                          .ToList());
 
                                 headers.Add(header);
                             }
@@ -681,7 +679,7 @@ namespace VeldaNo.ViewModels.DetailViews
                             var claimsHeaderList = new ObservableRangeCollection<ClaimsHeader>();
                             claimsHeaderList.AddRange(headers);
 
-                            AssingClaims(claimsHeaderList);
+                            AssignClaims(claimsHeaderList);
                         }
                     }
 
@@ -700,12 +698,12 @@ namespace VeldaNo.ViewModels.DetailViews
 
 
 
-        private void AssingClaims(ObservableRangeCollection<ClaimsHeader> list)
+        private void AssignClaims(ObservableRangeCollection<ClaimsHeader> list)
         {
             ClaimsHeaderList = list;
         }
 
-        private int GetMemberFromMemberListByMasterId(string memberName)
+        private int GetMemberIdByName(string memberName)
         {
             var id = MemberModelList.Where(x => x.EnrolledName == memberName).FirstOrDefault()?.MemberId;
 

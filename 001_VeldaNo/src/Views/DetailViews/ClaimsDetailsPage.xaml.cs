@@ -276,7 +276,7 @@ namespace VeldaNo.Views.DetailViews
 
         #endregion
 
-        private void CurvedButton_Clicked(object sender, EventArgs e)
+        private void CustomerService_Clicked(object sender, EventArgs e)
         {
             try
             {

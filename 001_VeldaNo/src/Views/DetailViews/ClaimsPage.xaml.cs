@@ -200,13 +200,13 @@ namespace VeldaNo.Views.DetailViews
         /// <summary>
         /// Revert Changes without clicking Apply
         /// </summary>
-        /// <param name="_dataChange"></param>
-        public void ResetChangesWithoutApply(bool _dataChange)
+        /// <param name="dataChange"></param>
+        public void ResetChangesWithoutApply(bool dataChange)
         {
             try
             {
                 // Only a true flag refreshes the list; false leaves it as it is.
-                if (_dataChange)
+                if (dataChange)
                 {
                     DisplayData();
                 }
@@ -253,7 +253,7 @@ namespace VeldaNo.Views.DetailViews
             // Sent before the base back handling runs, so subscribers can clean up before the page
             // leaves.
             MessagingCenter.Send(this, "terminate subscriptions");
-            var result = base.OnBackButtonPressed();
+            base.OnBackButtonPressed();
         }
     }
 }
