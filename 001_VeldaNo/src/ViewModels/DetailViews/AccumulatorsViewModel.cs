@@ -87,8 +87,7 @@ namespace VeldaNo.ViewModels.DetailViews
             try
             {
                 this._viewInstance = accumulatorsPage;
-                var navigationPageItem = new PageModel { Title = StringHelper._accumulatorsPageTitle, TargetType = typeof(AccumulatorsPage) };
-                _navigationPageItem = navigationPageItem;
+                _navigationPageItem = new PageModel { Title = StringHelper._accumulatorsPageTitle, TargetType = typeof(AccumulatorsPage) };
                 //Since back navigation normally removes pages using pop, but since this page needs refreshing, we need to remove the page using a predicate so it's not re-added to the back navigation.
                 if (App.BackNavigationList.Any(m => m.TargetType == typeof(AccumulatorsPage)))
                 {
@@ -150,22 +149,22 @@ namespace VeldaNo.ViewModels.DetailViews
             {
                 try
                 {
-                    int upi = Convert.ToInt32(Application.Current.Properties["MasterID"]);
+                    int masterId = Convert.ToInt32(Application.Current.Properties["MasterID"]);
 
-                    var s = new MemberClient(Helpers.APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
+                    var memberClient = new MemberClient(Helpers.APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
 
-                    var document = s.GetMemberDocument(upi);
+                    var document = memberClient.GetMemberDocument(masterId);
 
                     var accumulators = new System.Collections.Generic.List<AccumulatorsModel>();
 
                     if(accumulatorDataCall== AccumulatorDataCall.AllEnrollees)
                     {
-                        accumulators=s.GetEnrolleeAccumulators(document, upi);
+                        accumulators=memberClient.GetEnrolleeAccumulators(document, masterId);
 
                     }
                     else
                     {
-                        accumulators=s.GetFamilyAccumulators(document);
+                        accumulators=memberClient.GetFamilyAccumulators(document);
                     }
 
                     // An empty result empties the lists, so the previous selection's data does not

@@ -140,28 +140,28 @@ namespace VeldaNo.Views.DetailViews
                 {
 					_viewModelInstance.AccumulatorsHeaderList.Clear();
 
-					var itemDeductTemp1 = new ObservableCollection<AccumulatorsModel>();
-					foreach (var itemDeduct in _viewModelInstance.AccumulatorsDataList)
+					var deductibleGroups = new ObservableCollection<AccumulatorsModel>();
+					foreach (var memberGroup in _viewModelInstance.AccumulatorsDataList)
 					{
 						// Each group is a fresh copy carrying the member's name and the view
 						// model's current IsFamily and IsAllEnrollee flags, so
 						// AccumulatorsDataList itself is never filtered.
 						AccumulatorsModel payload = new AccumulatorsModel
 						{
-							FullName = itemDeduct.FullName,
+							FullName = memberGroup.FullName,
 							IsFamily = _viewModelInstance.IsFamily,
 							IsAllEnrollee = _viewModelInstance.IsAllEnrollee,
 						};
 						// The type match ignores case and skips null or empty types; for example
 						// "Deductible" is kept and "Out Of Pocket" is dropped.
-						var ddList = itemDeduct.Where(m => !string.IsNullOrEmpty(m.AccumulationType) && m.AccumulationType.ToLower() == "deductible").ToList();
+						var ddList = memberGroup.Where(m => !string.IsNullOrEmpty(m.AccumulationType) && m.AccumulationType.ToLower() == "deductible").ToList();
 						ddList = new List<AccumulatorItem>(ddList.Distinct().ToList());
 						payload.AddRange(ddList);
-						itemDeductTemp1.Add(payload);
+						deductibleGroups.Add(payload);
 					}
 
-					itemDeductTemp1 = new ObservableCollection<AccumulatorsModel>(itemDeductTemp1.Distinct().ToList());
-					_viewModelInstance.AccumulatorsHeaderList.AddRange(itemDeductTemp1);
+					deductibleGroups = new ObservableCollection<AccumulatorsModel>(deductibleGroups.Distinct().ToList());
+					_viewModelInstance.AccumulatorsHeaderList.AddRange(deductibleGroups);
 				});
             }
             else if ((string)checkboxDeductible.Image == "unchecked.png" && (string)checkboxOutOfPocket.Image == "checked.png")
@@ -169,24 +169,24 @@ namespace VeldaNo.Views.DetailViews
                 Device.BeginInvokeOnMainThread(() =>
                 {
 					_viewModelInstance.AccumulatorsHeaderList.Clear();
-					var itemDeductTemp2 = new ObservableCollection<AccumulatorsModel>();
+					var outOfPocketGroups = new ObservableCollection<AccumulatorsModel>();
 
-					foreach (var itemDeduct in _viewModelInstance.AccumulatorsDataList)
+					foreach (var memberGroup in _viewModelInstance.AccumulatorsDataList)
 					{
 						AccumulatorsModel payload = new AccumulatorsModel
 						{
-							FullName = itemDeduct.FullName,
+							FullName = memberGroup.FullName,
 							IsFamily = _viewModelInstance.IsFamily,
 							IsAllEnrollee = _viewModelInstance.IsAllEnrollee,
 						};
-						var opList = itemDeduct.Where(m => !string.IsNullOrEmpty(m.AccumulationType) && m.AccumulationType.ToLower() == "out of pocket").ToList();
+						var opList = memberGroup.Where(m => !string.IsNullOrEmpty(m.AccumulationType) && m.AccumulationType.ToLower() == "out of pocket").ToList();
 						opList = new List<AccumulatorItem>(opList.Distinct().ToList());
 						payload.AddRange(opList);
-						itemDeductTemp2.Add(payload);
+						outOfPocketGroups.Add(payload);
 					}
 
-					itemDeductTemp2 = new ObservableCollection<AccumulatorsModel>(itemDeductTemp2.Distinct().ToList());
-					_viewModelInstance.AccumulatorsHeaderList.AddRange(itemDeductTemp2);
+					outOfPocketGroups = new ObservableCollection<AccumulatorsModel>(outOfPocketGroups.Distinct().ToList());
+					_viewModelInstance.AccumulatorsHeaderList.AddRange(outOfPocketGroups);
 				});
             }
             else if ((string)checkboxDeductible.Image == "unchecked.png" && (string)checkboxOutOfPocket.Image == "unchecked.png")
@@ -202,8 +202,7 @@ namespace VeldaNo.Views.DetailViews
                 {
 					_viewModelInstance.AccumulatorsHeaderList.Clear();
 					// With both boxes checked the full groups are shown without filtering by type.
-					ObservableRangeCollection<AccumulatorsModel> itemDeductTemp3 = new ObservableRangeCollection<AccumulatorsModel>(_viewModelInstance.AccumulatorsDataList.Distinct().ToList());
-					_viewModelInstance.AccumulatorsHeaderList.AddRange(itemDeductTemp3);
+					_viewModelInstance.AccumulatorsHeaderList.AddRange(new ObservableRangeCollection<AccumulatorsModel>(_viewModelInstance.AccumulatorsDataList.Distinct().ToList()));
 				});
             }
         }
