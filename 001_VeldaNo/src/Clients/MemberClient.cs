@@ -249,14 +249,11 @@ namespace VeldaNo.Clients
 
         public List<ExpenseModel> GetEnrolleeExpenses(int masterId)
         {
-            List<ExpenseModel> result = new List<ExpenseModel>();
-
             var url = $"{_baseUrl}{APIHelper._memberExpenses}";
 
             // Expenses are not cached, so changes made through AddOrUpdateExpense or DeleteExpense
             // show up on the next call.
-            result = GetDeserializedResponse<List<ExpenseModel>>(String.Format(url, masterId), _authToken);
-            return result;
+            return GetDeserializedResponse<List<ExpenseModel>>(String.Format(url, masterId), _authToken);
         }
 
         public void AddOrUpdateExpense(ExpenseModel model)

@@ -89,10 +89,10 @@ namespace VeldaNo.Views.DetailViews
         private void submitExpense_Clicked(object sender, EventArgs e)
         {
             imageClicked = false;
-            bool valid1 = false;
-            bool valid2 = false;
+            bool doctorValid = false;
+            bool amountValid = false;
 
-            valid1 = !string.IsNullOrWhiteSpace(doctorEntry.Text);
+            doctorValid = !string.IsNullOrWhiteSpace(doctorEntry.Text);
             doctorEmpty.IsVisible = string.IsNullOrWhiteSpace(doctorEntry.Text);
 
             double parsedInputAmmount = 0;
@@ -105,16 +105,16 @@ namespace VeldaNo.Views.DetailViews
                 // Commas are turned into dots and parsed with the invariant culture, so "12,50"
                 // and "12.50" both give 12.5 whatever the device locale. The numeric keyboard may
                 // still offer either separator.
-                valid2 = double.TryParse(ammountEntry.Text.ToLowerInvariant().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out parsedInputAmmount);
-                ammountWrong.IsVisible = !valid2;
+                amountValid = double.TryParse(ammountEntry.Text.ToLowerInvariant().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out parsedInputAmmount);
+                ammountWrong.IsVisible = !amountValid;
             }
 
-            if (valid1 && valid2)
+            if (doctorValid && amountValid)
             {
                 ExpenseModel expenseForSending = new ExpenseModel();
                 expenseForSending.MasterID = Convert.ToInt32(Application.Current.Properties["MasterID"]);
                 // The amount is stored rounded to two decimal places, e.g. 7.456 becomes 7.46.
-                expenseForSending.Ammount = Math.Round(Convert.ToDouble(parsedInputAmmount), 2);
+                expenseForSending.Ammount = Math.Round(parsedInputAmmount, 2);
                 expenseForSending.Doctor = doctorEntry.Text;
                 expenseForSending.Date = dateEntry.Date;
 
@@ -196,27 +196,27 @@ namespace VeldaNo.Views.DetailViews
                         // "terminate subscriptions" is sent before the base back handling so
                         // listeners detach before the page goes.
                         MessagingCenter.Send(this, "terminate subscriptions");
-                        bool result = base.OnBackButtonPressed();
+                        base.OnBackButtonPressed();
                     }
                     else
                     {
-                        PageModel _navigationPageItem = new PageModel();
-                        _navigationPageItem.Title = StringHelper._expensesPageTitle;
-                        _navigationPageItem.TargetType = typeof(ExpensesPage);
-                        App.BackNavigationList[1] = (_navigationPageItem);
+                        PageModel navigationPageItem = new PageModel();
+                        navigationPageItem.Title = StringHelper._expensesPageTitle;
+                        navigationPageItem.TargetType = typeof(ExpensesPage);
+                        App.BackNavigationList[1] = (navigationPageItem);
                         MessagingCenter.Send(this, "terminate subscriptions");
-                        bool result = base.OnBackButtonPressed();
+                        base.OnBackButtonPressed();
 
                     }
                 }
                 else
                 {
-                    PageModel _navigationPageItem = new PageModel();
-                    _navigationPageItem.Title = StringHelper._expensesPageTitle;
-                    _navigationPageItem.TargetType = typeof(ExpensesPage);
-                    App.BackNavigationList.Add(_navigationPageItem);
+                    PageModel navigationPageItem = new PageModel();
+                    navigationPageItem.Title = StringHelper._expensesPageTitle;
+                    navigationPageItem.TargetType = typeof(ExpensesPage);
+                    App.BackNavigationList.Add(navigationPageItem);
                     MessagingCenter.Send(this, "terminate subscriptions");
-                    bool result = base.OnBackButtonPressed();
+                    base.OnBackButtonPressed();
                 }
             }
         }
@@ -256,15 +256,15 @@ namespace VeldaNo.Views.DetailViews
                     bool permission = await CheckPermissions("Gallery");
                     if (permission)
                     {
-                        var stream = await DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImagePathAsync();
+                        var imagePath = await DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImagePathAsync();
                         // The guard is released as soon as the picker returns, before the result
                         // is checked.
                         imageClicked = false;
 
-                        if (stream != null)
+                        if (imagePath != null)
                         {
-                            attachedImage.Source = DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImageSource(stream);
-                            invisibleStorage.Text = stream;
+                            attachedImage.Source = DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImageSource(imagePath);
+                            invisibleStorage.Text = imagePath;
                             deleteImage.IsVisible = true;
                         }
                     }
@@ -284,7 +284,7 @@ namespace VeldaNo.Views.DetailViews
             }
         }
 
-        private void itemList_ItemTapped(object sender, SelectionChangedEventArgs e)
+        private void itemList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {
@@ -350,16 +350,16 @@ namespace VeldaNo.Views.DetailViews
                 bool permission = await CheckPermissions("Camera");
                 if (permission)
                 {
-                    var stream = await DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetPhotoPathAsync();
-                    if (stream != null)
+                    var imagePath = await DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetPhotoPathAsync();
+                    if (imagePath != null)
                     {
-                        Xamarin.Forms.ImageSource imgsrc = DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImageSource(stream);
+                        Xamarin.Forms.ImageSource imgsrc = DependencyService.Get<IPhotoPickerService>(DependencyFetchTarget.GlobalInstance).GetImageSource(imagePath);
                         // An empty source is ignored, and the path is stored only together with a
                         // visible preview.
                         if (!imgsrc.IsEmpty)
                         {
                             attachedImage.Source = imgsrc;
-                            invisibleStorage.Text = stream;
+                            invisibleStorage.Text = imagePath;
                             deleteImage.IsVisible = true;
                         }
                     }
