@@ -620,23 +620,23 @@ namespace VeldaNo.ViewModels.DetailViews
                         var claimsList = claims.Claims;
                         // The distinct service types found across all months of this result, used
                         // to seed the claim-type picker.
-                        var serviceType = claims.Claims?.SelectMany(x => x.Claims).Select(y => y.ServiceType).Distinct().ToList();
+                        var serviceTypes = claims.Claims?.SelectMany(x => x.Claims).Select(y => y.ServiceType).Distinct().ToList();
 
                         if (claimsList != null && claimsList.Any())
                         {
                             // The claim-type picker is filled only once, from the first non-empty
                             // result. Later filtered loads then cannot shrink the choices to the
                             // currently filtered types.
-                            if(serviceType.Any() && ClaimTypes.Any() == false)
+                            if(serviceTypes.Any() && ClaimTypes.Any() == false)
                             {
-                                foreach (string s in serviceType)
+                                foreach (string s in serviceTypes)
                                 {
                                     ClaimTypes.Add(new ClaimTypesModel { ClaimName = s });
                                 }
 
-                                serviceType = serviceType.Distinct().ToList();
+                                serviceTypes = serviceTypes.Distinct().ToList();
 
-                                ClaimTypesList.AddRange(serviceType);
+                                ClaimTypesList.AddRange(serviceTypes);
 
                                 IsClaimTypesPickerEnabled = true;
                             }

@@ -113,7 +113,7 @@ namespace VeldaNo.Views.DetailViews
         }
 
         //scroll to filter when element becomes visible
-        public async void ScrollToFeedback()
+        public async void ScrollToFilter()
         {
             // Starts an animated scroll of the filter view; the call returns without waiting for
             // it to finish.
