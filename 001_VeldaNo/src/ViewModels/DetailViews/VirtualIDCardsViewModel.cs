@@ -82,7 +82,7 @@ namespace VeldaNo.ViewModels.DetailViews
                         IDCard.Clear();
                     }
 
-                    // Both image caches are cleared so GetIdCard and BackFaceApiCAllAsync refetch
+                    // Both image caches are cleared so GetIdCard and BackFaceApiCallAsync refetch
                     // for the new member instead of reusing the previous member's entries.
                     lock (FrontImageDataMapMemberList)
                     {
@@ -395,18 +395,18 @@ namespace VeldaNo.ViewModels.DetailViews
                                     // Another member was picked since this fetch started.
                                     if (memberNumbers != _cardMemberNumbers)
                                         return;
-                                    List<string> _frontImageDataMapMemberList = new List<string>();
+                                    List<string> frontImages = new List<string>();
                                     // _count is a field reset per member number. Identifier
                                     // therefore restarts at 1 for each member number and matches
                                     // the 1-based queueSerial that GetTargetImageSource expects.
                                     _count = 0;
-                                    FrontImageDataMapMemberList.TryGetValue(memberNumber, out _frontImageDataMapMemberList);
-                                    if(_frontImageDataMapMemberList != null && _frontImageDataMapMemberList?.Count > 0)
+                                    FrontImageDataMapMemberList.TryGetValue(memberNumber, out frontImages);
+                                    if(frontImages != null && frontImages?.Count > 0)
                                     {
                                         IsImageVisible = true;
                                         IsTextVisible = false;
                                         int i = 0;
-                                        foreach (string imageData in _frontImageDataMapMemberList)
+                                        foreach (string imageData in frontImages)
                                         {
                                             _count++;
                                             IDCard.Add(new IDCardModel
@@ -469,7 +469,7 @@ namespace VeldaNo.ViewModels.DetailViews
             });
         }
 
-        internal async Task<bool> BackFaceApiCAllAsync(int identifier, string memberNumber)
+        internal async Task<bool> BackFaceApiCallAsync(int identifier, string memberNumber)
         {
             try
             {
@@ -571,17 +571,17 @@ namespace VeldaNo.ViewModels.DetailViews
                     // One entry is kept per MemberId, using the first occurrence. Each entry then
                     // receives every distinct number that member holds across all plans. For
                     // example, a member on plans P1 and P2 becomes one entry with [P1, P2].
-                    List<CoveredMemberModel> grooupedData = coveredMember
+                    List<CoveredMemberModel> groupedMembers = coveredMember
                             .GroupBy(p => p.MemberId)
                             .Select(g => g.First())
                             .ToList();
 
-                    foreach (CoveredMemberModel member in grooupedData)
+                    foreach (CoveredMemberModel member in groupedMembers)
                     {                        
                         member.IndividualMemberNumbers = coveredMember.Where(x => x.MemberId == member.MemberId).Select(x => x.IndividualMemberNumber).Distinct().ToList();
                     }
 
-                    return grooupedData;
+                    return groupedMembers;
                 }
             }
             catch (Exception ex)

@@ -17,7 +17,7 @@ namespace VeldaNo.Views.DetailViews
         /// Async void handler: the exception is caught here because nothing awaits this method. An
         /// uncaught one would escape to the UI thread.
         /// </summary>
-        private async void Button_Clicked_1(object sender, EventArgs e)
+        private async void BtnRequestIdCardCopy_Clicked(object sender, EventArgs e)
         {
             ActivityIndicator activityIndicator = null;
             try
@@ -28,13 +28,13 @@ namespace VeldaNo.Views.DetailViews
                 var stackLayout = (sender as Button).Parent.Parent.Parent.Parent as StackLayout;
                 activityIndicator = stackLayout.FindByName<ActivityIndicator>("activityIndicator");
                 activityIndicator.IsRunning = true;
-                var memberId = (sender as Button).CommandParameter as IDCardModel;
+                var card = (sender as Button).CommandParameter as IDCardModel;
 
                 var apiService = new APIService(APIHelper._ssoBaseUrl, Application.Current.Properties[StringHelper._access_Token].ToString());
-                string _path = APIHelper._ezbBaseUrl + APIHelper._idCardRequestCopy;
+                string path = APIHelper._ezbBaseUrl + APIHelper._idCardRequestCopy;
                 // The result is dynamic, so the call below binds at runtime through
                 // Microsoft.CSharp.
-                dynamic result = await apiService.Get<object>(string.Format(_path, memberId.MemberNumber));                    
+                dynamic result = await apiService.Get<object>(string.Format(path, card.MemberNumber));                    
                 activityIndicator.IsRunning = false;
                 if (result != null)
                 {

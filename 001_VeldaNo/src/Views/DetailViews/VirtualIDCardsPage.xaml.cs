@@ -99,7 +99,7 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 var button = (Button)sender;
-                var buttonParam = ((IDCardModel)button.CommandParameter).MemberNumber;
+                var memberNumber = ((IDCardModel)button.CommandParameter).MemberNumber;
                 AnalyticsPayload analyticsPayload = new AnalyticsPayload();
                 // Analytics are recorded before the confirmation dialog, so taps are counted even
                 // when the user cancels.
@@ -112,7 +112,7 @@ namespace VeldaNo.Views.DetailViews
 
                 if (response)
                 {
-                    await _viewModelInstance.RequestIdCardAsync(buttonParam);
+                    await _viewModelInstance.RequestIdCardAsync(memberNumber);
                 }
                 // The card list is refreshed whether or not a reprint was requested.
                 await RefreshIDCards();
@@ -208,11 +208,10 @@ namespace VeldaNo.Views.DetailViews
         public async void EmailCard(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            IDCardModel CommandParemter = (IDCardModel)button.CommandParameter;
-            ImageSource image = CommandParemter.IDCardImage;
-            String ID = CommandParemter.MemberNumber.ToString();
+            IDCardModel card = (IDCardModel)button.CommandParameter;
+            String ID = card.MemberNumber.ToString();
             string emailAddress = "jane.doe@mail.example";
-            string index = CommandParemter.cardIndex.ToString();
+            string index = card.cardIndex.ToString();
 
             // The address entered in the dialog replaces the initial value; a cancelled dialog can
             // leave it empty.
@@ -269,13 +268,12 @@ namespace VeldaNo.Views.DetailViews
         public async void FaxCard(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            IDCardModel CommandParemter = (IDCardModel)button.CommandParameter;
-            ImageSource image = CommandParemter.IDCardImage;
-            String ID = CommandParemter.MemberNumber.ToString();
+            IDCardModel card = (IDCardModel)button.CommandParameter;
+            String ID = card.MemberNumber.ToString();
             // The dialog is awaited before the card index is read, so the user's input comes
             // first.
             string faxNumber = await OpenFaxNumberInputDialog();
-            string index = CommandParemter.cardIndex.ToString();
+            string index = card.cardIndex.ToString();
 
             await SendIdCardFax(ID, faxNumber, index);
         }
@@ -386,7 +384,7 @@ namespace VeldaNo.Views.DetailViews
                         // The indicator runs only while the fetch is awaited, so it is not shown
                         // for cached images.
                         virtualEnlargedActivityIndicator.IsRunning = true;
-                        await _viewModelInstance.BackFaceApiCAllAsync(_enlargedImageIdentifier, _memberValueNumber);
+                        await _viewModelInstance.BackFaceApiCallAsync(_enlargedImageIdentifier, _memberValueNumber);
                         virtualEnlargedActivityIndicator.IsRunning = false;
                     }
                     imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.BackFace, _memberValueNumber);
@@ -434,7 +432,7 @@ namespace VeldaNo.Views.DetailViews
 
                     // The back face is requested on every flip, even when turning back to the
                     // front.
-                    await _viewModelInstance.BackFaceApiCAllAsync(identifier, memberNumber);
+                    await _viewModelInstance.BackFaceApiCallAsync(identifier, memberNumber);
                     // The identifier must match a card in IDCard, or FirstOrDefault returns null
                     // and the property read throws into the catch below.
                     if (_viewModelInstance.IDCard.Where(m => m.Identifier == identifier && m.MemberNumber == memberNumber).FirstOrDefault().ImageFace == ImageFace.BackFace)
