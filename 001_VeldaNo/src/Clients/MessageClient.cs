@@ -50,7 +50,7 @@ namespace VeldaNo.Clients
             // the post fails.
             CacheDictionary<string, MasterMessageModel>.Remove(cacheKey);
 
-            var responseObj = PostDeserializedResponse<MessagesUpdateModel, HttpResponseMessage>(getUrl, _authToken, model);
+            PostDeserializedResponse<MessagesUpdateModel, HttpResponseMessage>(getUrl, _authToken, model);
 
         }
 
@@ -64,9 +64,7 @@ namespace VeldaNo.Clients
             // only.
             CacheDictionary<string, MasterMessageModel>.Remove(cacheKey);
 
-            var responseObj = PostDeserializedConfirmationResponse<MessagesUpdateModel, HttpResponseMessage>(getUrl, _authToken, model);
-
-            return responseObj;
+            return PostDeserializedConfirmationResponse<MessagesUpdateModel, HttpResponseMessage>(getUrl, _authToken, model);
         }
 
         /// <summary>

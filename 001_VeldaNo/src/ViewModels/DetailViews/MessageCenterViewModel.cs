@@ -94,7 +94,7 @@ namespace VeldaNo.ViewModels.DetailViews
                     MasterMessageModel messages = client.GetMessages(Convert.ToInt32(Application.Current.Properties["MasterID"]));
 
                     //Converting this collection of messages to a observable collection to ensure view changes every time new message is added to corresponding collection.
-                    ObservableCollection<MessageCenterModel> _messagesList = new ObservableCollection<MessageCenterModel>();
+                    ObservableCollection<MessageCenterModel> messagesList = new ObservableCollection<MessageCenterModel>();
 
                     //Taking the data collected and holding it locally in this view model.
                     //Sends data, in the form of a List, to the View and creates the view needed to display the data.
@@ -102,7 +102,7 @@ namespace VeldaNo.ViewModels.DetailViews
                     {
                         // Each item is copied into a new model, so changes to the list shown do
                         // not touch the API response objects.
-                        var _data = new MessageCenterModel()
+                        var message = new MessageCenterModel()
                         {
                             MessageId = item.MessageId,
                             IsRead = item.IsRead,
@@ -113,18 +113,18 @@ namespace VeldaNo.ViewModels.DetailViews
                             Subject = item.Subject,
                             CreatedDate = item.CreatedDate
                         };
-                        _messagesList.Add(_data);
+                        messagesList.Add(message);
                     }
 
                     //Sort all the messages before we send to view
-                    _messagesList = new ObservableCollection<MessageCenterModel>(_messagesList.OrderByDescending(o => o.CreatedDate));
+                    messagesList = new ObservableCollection<MessageCenterModel>(messagesList.OrderByDescending(o => o.CreatedDate));
 
                     // The page gets the list before MessagesData is set, and this call runs on the
                     // worker thread.
-                    _viewInstance.LoadMessageCenterData(_messagesList, false);
+                    _viewInstance.LoadMessageCenterData(messagesList, false);
                     _viewInstance.BusyBarVisibility = false;
 
-                    MessagesData = _messagesList;
+                    MessagesData = messagesList;
 
                 }
                 catch (Exception ex)
@@ -206,14 +206,14 @@ namespace VeldaNo.ViewModels.DetailViews
         /// <summary>
         /// Update Cached Message as read.
         /// </summary>
-        public bool UpdateCachedMessageIsRead(string messasgeId)
+        public bool UpdateCachedMessageIsRead(string messageId)
         {
             // Same pattern as DeleteMessages, synchronous and false on failure, but it passes a
             // message id string instead of an update model.
             try
             {
                 MessageClient client = new MessageClient(APIHelper._baseUrl, Application.Current.Properties["Access_Token"].ToString());
-                return client.UpdateCachedMessageIsRead(Convert.ToInt32(Application.Current.Properties["MasterID"]), messasgeId);
+                return client.UpdateCachedMessageIsRead(Convert.ToInt32(Application.Current.Properties["MasterID"]), messageId);
             }
             catch (Exception ex)
             {
