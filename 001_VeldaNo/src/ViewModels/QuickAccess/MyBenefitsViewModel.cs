@@ -164,7 +164,6 @@ namespace VeldaNo.ViewModels.QuickAccess
             // Reached whether or not the plan request failed, so the busy bar is always hidden at
             // the end.
             _viewInstance.BusyBarVisibility = false;
-            _viewInstance.BusyBarVisibility = false;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace VeldaNo.Views.QuickAccess
             var viewMod = new ViewModels.QuickAccess.MyBenefitDetailsViewModel(this, item);
             // Android gets a two-colour gradient, while other platforms get a flat fill in the
             // gradient start colour.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 stackGradient.StartColor = Color.FromHex(viewMod.Brand.Colors._gradientStartColor);
                 stackGradient.EndColor = Color.FromHex(viewMod.Brand.Colors._gradientEndColor);

@@ -12,7 +12,7 @@ namespace VeldaNo.Views.QuickAccess
         /// bound plan document name in the right two thirds. Bindings resolve against the inherited
         /// BindingContext.
         /// </summary>
-        object Load ()
+        object CreateDocumentItemView ()
         {
             #region Content
             var documentNameLabel = new Label

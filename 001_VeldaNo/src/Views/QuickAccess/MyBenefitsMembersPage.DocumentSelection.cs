@@ -12,7 +12,7 @@ namespace VeldaNo.Views.QuickAccess
     public partial class MyBenefitsMembersPage : BaseContentPage
     {
 
-        void Handle_SelectionChangedAsync(object sender, SelectionChangedEventArgs e)
+        void PlansList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The selection is cleared so the same document can be opened again; clearing raises
             // this event once more with nothing selected.

@@ -23,18 +23,18 @@ namespace VeldaNo.Views.QuickAccess
             membersList.GroupHeaderTemplate = CreateMemberItemTemplate();
             membersList.ItemTemplate = CreateBenefitItemTemplate();
             plansList.GroupHeaderTemplate = new DataTemplate(CreatePlanItemView);
-            plansList.ItemTemplate = new DataTemplate(Load);
+            plansList.ItemTemplate = new DataTemplate(CreateDocumentItemView);
             PageTitle = StringHelper._myBenefitsPageTitle;
             App._currentPage = typeof(MyBenefitsMembersPage);
             membersList.SelectionChanged += MembersList_ItemTapped;
-            plansList.SelectionChanged += Handle_SelectionChangedAsync;
+            plansList.SelectionChanged += PlansList_SelectionChanged;
             MasterDetail.MasterDetPage.MDPage.IsPresented = false;
             _viewModelInstance = new MyBenefitsViewModel(this);
             BindingContext = _viewModelInstance;
 
             // On Android each tab's gradient gets the same start and end colour, giving a flat
             // fill. Other platforms set BackgroundColor directly.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 stackMemberGradient.StartColor = Color.FromHex(_viewModelInstance.Brand.Colors._selectedBGColor);
                 stackMemberGradient.EndColor = Color.FromHex(_viewModelInstance.Brand.Colors._selectedBGColor);
@@ -105,12 +105,12 @@ namespace VeldaNo.Views.QuickAccess
                 {
                     _detailsClicked = true;
 
-                    var userDetails = ((Button)sender).CommandParameter;
+                    var fullName = ((Button)sender).CommandParameter;
                     // The member is matched by FullName from the button's CommandParameter. If
                     // names repeat, the first match wins. If nothing matches, null is passed to
                     // the details page.
-                    var rdata = _viewModelInstance.BenefitsList.Where(m => m.FullName == (string)userDetails).FirstOrDefault();
-                    Navigation.PushModalAsync(new MyBenefitMembersDetailPage(rdata));
+                    var member = _viewModelInstance.BenefitsList.Where(m => m.FullName == (string)fullName).FirstOrDefault();
+                    Navigation.PushModalAsync(new MyBenefitMembersDetailPage(member));
                 }
             }
             catch (Exception ex)
