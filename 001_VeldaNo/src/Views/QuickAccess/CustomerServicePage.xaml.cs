@@ -39,7 +39,7 @@ namespace VeldaNo.Views.QuickAccess
                 _viewModelInstance = new CustomerServiceViewModel(this);
                 // Android draws the two-colour gradient, while other platforms get a flat
                 // background in the start colour only.
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                 {
                     stackGradient.StartColor = Color.FromHex(_viewModelInstance.Brand.Colors._gradientStartColor);
                     stackGradient.EndColor = Color.FromHex(_viewModelInstance.Brand.Colors._gradientEndColor);
