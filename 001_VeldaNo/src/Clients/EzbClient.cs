@@ -119,7 +119,7 @@ namespace VeldaNo.Clients
                     // number is only trimmed.
                     var planNumber = System.Web.HttpUtility.UrlEncode(plan.PlanNumber);
                     var planDocuments = GetDeserializedResponse<PlanDocumentResult>(url + plan.MemberNumber.Trim() + "/?PlanNumber=" + planNumber, _authToken);
-                    var dorderelHeader = new PlanHeaderModel()
+                    var planHeader = new PlanHeaderModel()
                     {
                         PlanName = plan.PlanName,
                         PlanNumber = plan.PlanNumber,
@@ -134,9 +134,9 @@ namespace VeldaNo.Clients
                             // document's plan.
                             plan.PlanDocuments = planDocuments.AvailablePlanDocuments;
 
-                            dorderelHeader.AddRange(planDocuments.AvailablePlanDocuments);
+                            planHeader.AddRange(planDocuments.AvailablePlanDocuments);
                         }
-                    response.Add(dorderelHeader);
+                    response.Add(planHeader);
                 }
 
                 CacheDictionary<string, List<PlanHeaderModel>>.Store(key, response, TimeSpan.FromMinutes(5));
