@@ -21,7 +21,7 @@ namespace VeldaNo.Views.DetailViews
     {
         VirtualIDCardsViewModel _viewModelInstance;
 
-        string _memberValueNumber;
+        string _memberNumber;
 
         int _flipRotation = 360;
 
@@ -379,22 +379,22 @@ namespace VeldaNo.Views.DetailViews
 
                     // The back face is fetched only when the cache has no entry for this member.
                     // Otherwise the cached image is reused with no network call.
-                    if (cardList.Count == 0 || !cardList.ContainsKey(_memberValueNumber))
+                    if (cardList.Count == 0 || !cardList.ContainsKey(_memberNumber))
                     {
                         // The indicator runs only while the fetch is awaited, so it is not shown
                         // for cached images.
                         virtualEnlargedActivityIndicator.IsRunning = true;
-                        await _viewModelInstance.BackFaceApiCallAsync(_enlargedImageIdentifier, _memberValueNumber);
+                        await _viewModelInstance.BackFaceApiCallAsync(_enlargedImageIdentifier, _memberNumber);
                         virtualEnlargedActivityIndicator.IsRunning = false;
                     }
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.BackFace, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.BackFace, _memberNumber);
                 }
 
                 else
                 {
                     await imgEnlarged.RotateYTo(360);
                     _flipRotation = 360;
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.FrontFace, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.FrontFace, _memberNumber);
                 }
             }
             catch (Exception ex)
@@ -427,7 +427,7 @@ namespace VeldaNo.Views.DetailViews
                     string memberNumber = ((IDCardModel)((Button)sender).CommandParameter).MemberNumber;
                     // Stored so that flipping the enlarged view later targets the same member as
                     // the last flipped card.
-                    _memberValueNumber = memberNumber;
+                    _memberNumber = memberNumber;
                     ((ActivityIndicator)viewIndicator).IsRunning = true;
 
                     // The back face is requested on every flip, even when turning back to the
@@ -497,13 +497,13 @@ namespace VeldaNo.Views.DetailViews
                 // Identifier and member number are kept for the enlarged view's flip handler,
                 // which has no sender card to read them from.
                 _enlargedImageIdentifier = item.Identifier;
-                _memberValueNumber = item.MemberNumber;
+                _memberNumber = item.MemberNumber;
                 _flipRotation = face == ImageFace.BackFace ? 180 : 360;
                 // Cards showing text instead of an image cannot be enlarged.
                 if (!item.IsTextVisible)
                 {
                     _viewModelInstance.EnlargedIDCardVisibility = true;
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(item.Identifier, face, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(item.Identifier, face, _memberNumber);
                 }
             }
             catch (Exception ex)
