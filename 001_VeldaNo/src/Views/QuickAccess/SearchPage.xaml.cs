@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace VeldaNo.Views.QuickAccess {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchPage : BaseContentPage
     {
         VeldaNo.ViewModels.QuickAccess.SearchViewModel _viewModelInstance;
