@@ -21,7 +21,7 @@ namespace VeldaNo.Views.DetailViews
     {
         VirtualIDCardsViewModel _viewModelInstance;
 
-        string _memberValueNumber;
+        string _memberNumber;
 
         int _flipRotation = 360;
 
@@ -99,7 +99,7 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 var button = (Button)sender;
-                var buttonParam = ((IDCardModel)button.CommandParameter).MemberNumber;
+                var memberNumber = ((IDCardModel)button.CommandParameter).MemberNumber;
                 AnalyticsPayload analyticsPayload = new AnalyticsPayload();
                 // Analytics are recorded before the confirmation dialog, so taps are counted even
                 // when the user cancels.
@@ -112,7 +112,7 @@ namespace VeldaNo.Views.DetailViews
 
                 if (response)
                 {
-                    await _viewModelInstance.RequestIdCardAsync(buttonParam);
+                    await _viewModelInstance.RequestIdCardAsync(memberNumber);
                 }
                 // The card list is refreshed whether or not a reprint was requested.
                 await RefreshIDCards();
@@ -208,11 +208,10 @@ namespace VeldaNo.Views.DetailViews
         public async void EmailCard(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            IDCardModel CommandParemter = (IDCardModel)button.CommandParameter;
-            ImageSource image = CommandParemter.IDCardImage;
-            String ID = CommandParemter.MemberNumber.ToString();
+            IDCardModel card = (IDCardModel)button.CommandParameter;
+            String ID = card.MemberNumber.ToString();
             string emailAddress = "jane.doe@mail.example";
-            string index = CommandParemter.cardIndex.ToString();
+            string index = card.cardIndex.ToString();
 
             // The address entered in the dialog replaces the initial value; a cancelled dialog can
             // leave it empty.
@@ -269,13 +268,12 @@ namespace VeldaNo.Views.DetailViews
         public async void FaxCard(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            IDCardModel CommandParemter = (IDCardModel)button.CommandParameter;
-            ImageSource image = CommandParemter.IDCardImage;
-            String ID = CommandParemter.MemberNumber.ToString();
+            IDCardModel card = (IDCardModel)button.CommandParameter;
+            String ID = card.MemberNumber.ToString();
             // The dialog is awaited before the card index is read, so the user's input comes
             // first.
             string faxNumber = await OpenFaxNumberInputDialog();
-            string index = CommandParemter.cardIndex.ToString();
+            string index = card.cardIndex.ToString();
 
             await SendIdCardFax(ID, faxNumber, index);
         }
@@ -381,22 +379,22 @@ namespace VeldaNo.Views.DetailViews
 
                     // The back face is fetched only when the cache has no entry for this member.
                     // Otherwise the cached image is reused with no network call.
-                    if (cardList.Count == 0 || !cardList.ContainsKey(_memberValueNumber))
+                    if (cardList.Count == 0 || !cardList.ContainsKey(_memberNumber))
                     {
                         // The indicator runs only while the fetch is awaited, so it is not shown
                         // for cached images.
                         virtualEnlargedActivityIndicator.IsRunning = true;
-                        await _viewModelInstance.BackFaceApiCAllAsync(_enlargedImageIdentifier, _memberValueNumber);
+                        await _viewModelInstance.BackFaceApiCallAsync(_enlargedImageIdentifier, _memberNumber);
                         virtualEnlargedActivityIndicator.IsRunning = false;
                     }
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.BackFace, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.BackFace, _memberNumber);
                 }
 
                 else
                 {
                     await imgEnlarged.RotateYTo(360);
                     _flipRotation = 360;
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.FrontFace, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(_enlargedImageIdentifier, ImageFace.FrontFace, _memberNumber);
                 }
             }
             catch (Exception ex)
@@ -429,12 +427,12 @@ namespace VeldaNo.Views.DetailViews
                     string memberNumber = ((IDCardModel)((Button)sender).CommandParameter).MemberNumber;
                     // Stored so that flipping the enlarged view later targets the same member as
                     // the last flipped card.
-                    _memberValueNumber = memberNumber;
+                    _memberNumber = memberNumber;
                     ((ActivityIndicator)viewIndicator).IsRunning = true;
 
                     // The back face is requested on every flip, even when turning back to the
                     // front.
-                    await _viewModelInstance.BackFaceApiCAllAsync(identifier, memberNumber);
+                    await _viewModelInstance.BackFaceApiCallAsync(identifier, memberNumber);
                     // The identifier must match a card in IDCard, or FirstOrDefault returns null
                     // and the property read throws into the catch below.
                     if (_viewModelInstance.IDCard.Where(m => m.Identifier == identifier && m.MemberNumber == memberNumber).FirstOrDefault().ImageFace == ImageFace.BackFace)
@@ -499,13 +497,13 @@ namespace VeldaNo.Views.DetailViews
                 // Identifier and member number are kept for the enlarged view's flip handler,
                 // which has no sender card to read them from.
                 _enlargedImageIdentifier = item.Identifier;
-                _memberValueNumber = item.MemberNumber;
+                _memberNumber = item.MemberNumber;
                 _flipRotation = face == ImageFace.BackFace ? 180 : 360;
                 // Cards showing text instead of an image cannot be enlarged.
                 if (!item.IsTextVisible)
                 {
                     _viewModelInstance.EnlargedIDCardVisibility = true;
-                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(item.Identifier, face, _memberValueNumber);
+                    imgEnlarged.Source = _viewModelInstance.GetTargetImageSource(item.Identifier, face, _memberNumber);
                 }
             }
             catch (Exception ex)
