@@ -403,16 +403,15 @@ namespace VeldaNo.ViewModels.DetailViews
             // The generic flag rests on the "(generic)" suffix that GetRxComparisonData appends to
             // the generic name; the brand entry carries no such suffix.
             bool IsGeneric = SelectedDrug.Contains("generic");
-            string NDC = DrugData.CalculateNDC(IsGeneric, SelectedForm, SelectedStrength);
-            r.ndc = NDC;
+            r.ndc = DrugData.CalculateNDC(IsGeneric, SelectedForm, SelectedStrength);
             r.zipcode = ZipCode;
             // int.Parse throws on a null, empty or non-numeric quantity, e.g. the initial empty
             // picker entry.
             r.quantity = int.Parse(SelectedQuantity);
             r.forceBranded = !SelectedDrug.Contains("generic");
-            CleverRxClient AClient = new CleverRxClient();
-            AClient.AuthorizeClient();
-            CleverRXDrugPriceResult DrugPrices = AClient.PriceDrug(r);
+            CleverRxClient client = new CleverRxClient();
+            client.AuthorizeClient();
+            CleverRXDrugPriceResult DrugPrices = client.PriceDrug(r);
             // Bound collections and visibility are changed on the UI thread because this method
             // may be called off it.
             Device.BeginInvokeOnMainThread(() =>

@@ -12,110 +12,110 @@ namespace VeldaNo.Views.DetailViews
         /// </summary>
         private object LoadDataTemplate()
         {
-            var label1 = new Label
+            var pharmacyLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
-            label1.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Center);
-            label1.SetValue(Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter().ConvertFromInvariantString("Center"));
-            label1.SetBinding(Label.TextProperty, new Binding
+            pharmacyLabel.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Center);
+            pharmacyLabel.SetValue(Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter().ConvertFromInvariantString("Center"));
+            pharmacyLabel.SetBinding(Label.TextProperty, new Binding
             {
                 Path = "pharmacy"
             });
-            var label2 = new Label
+            var streetLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
-            label2.SetBinding(Label.TextProperty, new Binding
+            streetLabel.SetBinding(Label.TextProperty, new Binding
             {
                 Path = "street1"
             });
-            var label3 = new Label
+            var cityStateZipLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
-            label3.SetBinding(Label.TextProperty, new Binding
+            cityStateZipLabel.SetBinding(Label.TextProperty, new Binding
             {
                 Path = "cityStateZip"
             });
-            var label4 = new Label
+            var priceLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
             // StringFormat prepends a dollar sign to the bound price, e.g. 12.5 shows as "$12.5";
             // no currency rounding or culture formatting is applied.
-            label4.SetBinding(Label.TextProperty, new Binding
+            priceLabel.SetBinding(Label.TextProperty, new Binding
             {
                 StringFormat = "${0}",
                 Path = "price"
             });
             // The voucher heading has no style, so it keeps default label appearance unlike the
             // other labels.
-            var label5 = new Label();
-            label5.SetValue(Label.TextProperty, "Voucher");
-            var label6 = new Label
+            var voucherLabel = new Label();
+            voucherLabel.SetValue(Label.TextProperty, "Voucher");
+            var binLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
             // Dotted paths read through the row's coupon object; if coupon is null the binding
             // yields nothing and the label stays empty.
-            label6.SetBinding(Label.TextProperty, new Binding
+            binLabel.SetBinding(Label.TextProperty, new Binding
             {
                 StringFormat = "Bin: {0}",
                 Path = "coupon.rxBin"
             });
-            var label7 = new Label
+            var pcnLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
-            label7.SetBinding(Label.TextProperty, new Binding
+            pcnLabel.SetBinding(Label.TextProperty, new Binding
             {
                 StringFormat = "PCN: {0}",
                 Path = "coupon.pcn"
             });
-            var label8 = new Label
+            var pharmacistPhoneLabel = new Label
             {
                 Style = FindStyle("ListViewLabels")
             };
-            label8.SetBinding(Label.TextProperty, new Binding
+            pharmacistPhoneLabel.SetBinding(Label.TextProperty, new Binding
             {
                 StringFormat = "Pharmacist PN: {0}",
                 Path = "coupon.pharmacistPhoneNumber"
             });
-            var stackLayout1 = new StackLayout();
-            var frame = new Frame();
-            frame.SetValue(Frame.BorderColorProperty, Color.SlateGray);
-            stackLayout1.Children.Add(label5);
-            stackLayout1.Children.Add(label6);
-            stackLayout1.Children.Add(label7);
-            stackLayout1.Children.Add(label8);
-            frame.SetValue(ContentView.ContentProperty, stackLayout1);
-            var stackLayout2 = new StackLayout();
-            stackLayout2.Children.Add(label1);
-            stackLayout2.Children.Add(label2);
-            stackLayout2.Children.Add(label3);
-            stackLayout2.Children.Add(label4);
-            stackLayout2.Children.Add(frame);
+            var voucherLayout = new StackLayout();
+            var voucherFrame = new Frame();
+            voucherFrame.SetValue(Frame.BorderColorProperty, Color.SlateGray);
+            voucherLayout.Children.Add(voucherLabel);
+            voucherLayout.Children.Add(binLabel);
+            voucherLayout.Children.Add(pcnLabel);
+            voucherLayout.Children.Add(pharmacistPhoneLabel);
+            voucherFrame.SetValue(ContentView.ContentProperty, voucherLayout);
+            var rowLayout = new StackLayout();
+            rowLayout.Children.Add(pharmacyLabel);
+            rowLayout.Children.Add(streetLabel);
+            rowLayout.Children.Add(cityStateZipLabel);
+            rowLayout.Children.Add(priceLabel);
+            rowLayout.Children.Add(voucherFrame);
             // The outer frame is the template root, so the name scope is attached here; registered
             // names resolve only within one row's visual tree.
             var result = new Frame();
-            result.SetValue(ContentView.ContentProperty, stackLayout2);
+            result.SetValue(ContentView.ContentProperty, rowLayout);
             var nameScope = new NameScope();
             NameScope.SetNameScope(result, nameScope);
-            ((INameScope)nameScope).RegisterName("lbPharmacy", label1);
+            ((INameScope)nameScope).RegisterName("lbPharmacy", pharmacyLabel);
             // StyleId is set only when still null, so an identifier assigned earlier is kept
             // rather than overwritten by the registered name.
-            if (label1.StyleId == null)
-                label1.StyleId = "lbPharmacy";
-            ((INameScope)nameScope).RegisterName("lbStreet", label2);
-            if (label2.StyleId == null)
-                label2.StyleId = "lbStreet";
-            ((INameScope)nameScope).RegisterName("lbCityStateZip", label3);
-            if (label3.StyleId == null)
-                label3.StyleId = "lbCityStateZip";
-            ((INameScope)nameScope).RegisterName("lbPrice", label4);
-            if (label4.StyleId == null)
-                label4.StyleId = "lbPrice";
+            if (pharmacyLabel.StyleId == null)
+                pharmacyLabel.StyleId = "lbPharmacy";
+            ((INameScope)nameScope).RegisterName("lbStreet", streetLabel);
+            if (streetLabel.StyleId == null)
+                streetLabel.StyleId = "lbStreet";
+            ((INameScope)nameScope).RegisterName("lbCityStateZip", cityStateZipLabel);
+            if (cityStateZipLabel.StyleId == null)
+                cityStateZipLabel.StyleId = "lbCityStateZip";
+            ((INameScope)nameScope).RegisterName("lbPrice", priceLabel);
+            if (priceLabel.StyleId == null)
+                priceLabel.StyleId = "lbPrice";
             return result;
         }
 

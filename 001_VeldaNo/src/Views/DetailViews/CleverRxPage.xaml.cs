@@ -83,8 +83,7 @@ namespace VeldaNo.Views.DetailViews
                 // including unknown labels, uses brand.
                 if (picker.SelectedItem.ToString().Contains("generic"))
                 {
-                    var forms = vm.DrugData.generic.doseForms.Select(x => x.form).ToList();
-                    vm.FormList = forms;
+                    vm.FormList = vm.DrugData.generic.doseForms.Select(x => x.form).ToList();
 
                     vm.SelectedDrug = picker.SelectedItem.ToString();
 
@@ -95,8 +94,7 @@ namespace VeldaNo.Views.DetailViews
                 }
                 else
                 {
-                    var forms = vm.DrugData.brand.doseForms.Select(x => x.form).ToList();
-                    vm.FormList = forms;
+                    vm.FormList = vm.DrugData.brand.doseForms.Select(x => x.form).ToList();
 
                     vm.SelectedDrug = picker.SelectedItem.ToString();
 
@@ -124,8 +122,7 @@ namespace VeldaNo.Views.DetailViews
                 if (vm.SelectedDrug.Contains("generic"))
                 {
                     var detailedform = vm.DrugData.generic.doseForms.Where(x => x.form == form).FirstOrDefault();
-                    var strength = detailedform.dispensables.Select(x => x.strengthItem).ToList();
-                    vm.StrengthList = strength;
+                    vm.StrengthList = detailedform.dispensables.Select(x => x.strengthItem).ToList();
 
                     vm.SelectedForm = form;
 
@@ -136,8 +133,7 @@ namespace VeldaNo.Views.DetailViews
                 else
                 {
                     var detailedform = vm.DrugData.brand.doseForms.Where(x => x.form == form).FirstOrDefault();
-                    var strength = detailedform.dispensables.Select(x => x.strengthItem).ToList();
-                    vm.StrengthList = strength;
+                    vm.StrengthList = detailedform.dispensables.Select(x => x.strengthItem).ToList();
 
                     vm.SelectedForm = form;
 
@@ -166,9 +162,8 @@ namespace VeldaNo.Views.DetailViews
                 if (vm.SelectedDrug.Contains("generic"))
                 {
                     var detailedform = vm.DrugData.generic.doseForms.Where(x => x.form == vm.SelectedForm).FirstOrDefault();
-                    var quantity = detailedform.dispensables.Where(x => x.strengthItem == strength).FirstOrDefault();
-                    var drugQuantity = quantity.dispensedQuantities.Select(x => x.quantity).ToList();
-                    vm.QuantityList = drugQuantity;
+                    var dispensable = detailedform.dispensables.Where(x => x.strengthItem == strength).FirstOrDefault();
+                    vm.QuantityList = dispensable.dispensedQuantities.Select(x => x.quantity).ToList();
 
                     vm.SelectedStrength = strength;
 
@@ -178,9 +173,8 @@ namespace VeldaNo.Views.DetailViews
                 else
                 {
                     var detailedform = vm.DrugData.brand.doseForms.Where(x => x.form == vm.SelectedForm).FirstOrDefault();
-                    var quantity = detailedform.dispensables.Where(x => x.strengthItem == strength).FirstOrDefault();
-                    var drugQuantity = quantity.dispensedQuantities.Select(x => x.quantity).ToList();
-                    vm.QuantityList = drugQuantity;
+                    var dispensable = detailedform.dispensables.Where(x => x.strengthItem == strength).FirstOrDefault();
+                    vm.QuantityList = dispensable.dispensedQuantities.Select(x => x.quantity).ToList();
 
                     vm.SelectedStrength = strength;
 
