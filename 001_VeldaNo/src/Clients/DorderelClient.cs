@@ -22,7 +22,7 @@ namespace VeldaNo.Clients
         {
             // The member document is fetched on every call, even when the participation status
             // comes from the cache.
-            var memberDoc = GetMemberDocument(masterId);
+            GetMemberDocument(masterId);
             // The helper path is a format string; masterId fills its placeholder below.
             var getUrl = _baseUrl + APIHelper._DORDEREL;
             var cacheKey = $"{nameof(GetDorderelParticipation)}_{masterId}";

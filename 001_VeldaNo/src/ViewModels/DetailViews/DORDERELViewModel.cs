@@ -89,11 +89,11 @@ namespace VeldaNo.ViewModels.DetailViews
         /// <summary>
         /// DORDEREL View model constructor
         /// </summary>
-        public DORDERELViewModel(DORDERELPage _page)
+        public DORDERELViewModel(DORDERELPage page)
         {
             // The view must be stored before LoadData runs, because LoadData touches the view's
             // busy bar immediately.
-            _viewInstance = _page;
+            _viewInstance = page;
             // LoadData is async void and is not awaited, so the constructor carries on at once.
             // The member document and back-navigation entry below are set up while the links and
             // participation data are still loading.
@@ -106,7 +106,7 @@ namespace VeldaNo.ViewModels.DetailViews
             var masterMemberModel = memberClient.GetMemberDocument(masterId);
             SetDORDERELDisplay(masterMemberModel.Plan);
 
-            var memberPrimaryValue = memberClient.GetMemberPrimaryValue(masterId);
+            memberClient.GetMemberPrimaryValue(masterId);
             _navigationPageItem = new PageModel()
             {
                 Title = StringHelper._dorderelPageTitle,

@@ -38,7 +38,7 @@ namespace VeldaNo.Views.DetailViews
                     stackGradient.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._gradientStartColor);
                     stackCompletedActivities.BackgroundColor = Color.FromHex(_viewModelInstance.Brand.Colors._gradientStartColor);
                 }
-                listDORDERELLinks.SelectionChanged += ListViewDORDERELLinks_ItemTapped;
+                listDORDERELLinks.SelectionChanged += ListDORDERELLinks_SelectionChanged;
                 MasterDetPage.MDPage.IsPresented = false;
                 BindingContext = _viewModelInstance;
             }
@@ -57,7 +57,7 @@ namespace VeldaNo.Views.DetailViews
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ListViewDORDERELLinks_ItemTapped(object sender, SelectionChangedEventArgs e)
+        void ListDORDERELLinks_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {
@@ -70,8 +70,7 @@ namespace VeldaNo.Views.DetailViews
 
                 if (dorderelLinkData.Title == StringHelper._contactACoachPageTitle)
                 {
-                    var telePhone = StringHelper._contactACoachNumber;
-                    Device.OpenUri(new Uri("tel:" + telePhone));
+                    Device.OpenUri(new Uri("tel:" + StringHelper._contactACoachNumber));
                 }
                 else if (dorderelLinkData.Title == StringHelper._dnaScreening || dorderelLinkData.Title == StringHelper._biometricScreening)
                 {
@@ -157,8 +156,8 @@ namespace VeldaNo.Views.DetailViews
             try
             {
                 
-                StackLayout stackLayouthorz = null;
-                StackLayout stackLayouthorz1 = null;
+                StackLayout firstRow = null;
+                StackLayout secondRow = null;
                 var count = 0;
                 if (monthStatus.Count > 0)
                 {                   
@@ -166,7 +165,7 @@ namespace VeldaNo.Views.DetailViews
                     {
                         if (count == 0)
                         {
-                            stackLayouthorz = new StackLayout
+                            firstRow = new StackLayout
                             {
                                 Orientation = StackOrientation.Horizontal,
                                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -177,7 +176,7 @@ namespace VeldaNo.Views.DetailViews
 
                         if (count == 6)
                         {
-                            stackLayouthorz1 = new StackLayout
+                            secondRow = new StackLayout
                             {
                                 Orientation = StackOrientation.Horizontal,
                                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -255,22 +254,22 @@ namespace VeldaNo.Views.DetailViews
                         viewCellFrame.Content = stackLayoutMonths;
                         if (count < 6)
                         {
-                            stackLayouthorz.Children.Add(viewCellFrame);
+                            firstRow.Children.Add(viewCellFrame);
                         }
                         else
                         {
-                            stackLayouthorz1.Children.Add(viewCellFrame);
+                            secondRow.Children.Add(viewCellFrame);
                         }
                         count++;
                     }
-                    if (stackLayouthorz != null)
+                    if (firstRow != null)
                     {
-                        stackLayoutOuter.Children.Add(stackLayouthorz);
+                        stackLayoutOuter.Children.Add(firstRow);
                     }
 
-                    if (stackLayouthorz1 != null)
+                    if (secondRow != null)
                     {
-                        stackLayoutOuter.Children.Add(stackLayouthorz1);
+                        stackLayoutOuter.Children.Add(secondRow);
                     }
                 }
             }
