@@ -80,9 +80,9 @@ namespace VeldaNo.Services
             errorLogModel.Message = message;
             errorLogModel.Exception = null;
 
-            var _apiService = new APIService(APIHelper._baseUrl, null);
+            var apiService = new APIService(APIHelper._baseUrl, null);
 
-            _apiService.Post<ErrorLogModel>(errorLogModel, APIHelper._errorLogger, StringHelper._jsonContentType);
+            apiService.Post<ErrorLogModel>(errorLogModel, APIHelper._errorLogger, StringHelper._jsonContentType);
         }
 
         public bool IsLocationAvailable()

@@ -34,11 +34,11 @@ namespace VeldaNo.Services
             var url = $"{APIHelper._googleMapsApiUrl}/geocode/json?latlng={position.Latitude.ToString(CultureInfo.InvariantCulture)},{position.Longitude.ToString(CultureInfo.InvariantCulture)}&result_type=postal_code&key={APIHelper._googleApiKey}";
 
             var reply = JObject.Parse(await GetAsync(url).ConfigureAwait(false));
-            var zipCode = reply["results"]?
+            var postalCodeComponent = reply["results"]?
                 .SelectMany(r => r["address_components"])
                 .FirstOrDefault(c => c["types"].Any(t => (string)t == "postal_code"));
 
-            return (string)zipCode?["long_name"] ?? string.Empty;
+            return (string)postalCodeComponent?["long_name"] ?? string.Empty;
         }
 
         static async Task<string> GetAsync(string url)

@@ -83,12 +83,12 @@ namespace VeldaNo.Views.DetailViews
                     // The fill height is derived from the outer bar's requested height, so that
                     // height must be set before this runs.
                     double hdlHeight = hdlBarDetails.HeightRequest;
-                    double hdlValue = Convert.ToDouble(_viewModelInstance.HCI);
+                    double hciValue = Convert.ToDouble(_viewModelInstance.HCI);
                     double totalHCIValue = _totalBarHeight;
                     // The bar fills in proportion to HCI over the full-scale value: e.g. a
                     // 200-unit bar with HCI 75 and a full scale of 100 gets a 150-unit fill. A
                     // non-numeric HCI throws here and is caught below, leaving the bar unchanged.
-                    double percBarValue = hdlHeight * hdlValue / totalHCIValue;
+                    double percBarValue = hdlHeight * hciValue / totalHCIValue;
                     slBarDetails.HeightRequest = percBarValue;
                     // The numeric label is hidden only when HCI matches the full-scale value's
                     // text exactly, so "100" hides it but "100.0" still shows it.
@@ -188,7 +188,7 @@ namespace VeldaNo.Views.DetailViews
                             Spacing = 0,
                         };
                         //Adding link
-                        var lbllinkLabel = new TransparentButton
+                        var btnLearnMore = new TransparentButton
                         {
                             Text = StringHelper._learnMore,
                             TextColor = Color.FromHex(_viewModelInstance.Brand.Colors._selectedBGColor),
@@ -198,7 +198,7 @@ namespace VeldaNo.Views.DetailViews
                             FontSize = 15,
                             BackgroundColor = Color.Transparent
                         };
-                        lbllinkLabel.Clicked += async (s, e) =>
+                        btnLearnMore.Clicked += async (s, e) =>
                         {
                             try
                             {
@@ -250,7 +250,7 @@ namespace VeldaNo.Views.DetailViews
                             scrollView.ScrollToAsync(chronicDiseaseNameLayout, ScrollToPosition.MakeVisible, false);
                         };
                         chronicDiseaseNameLayout.GestureRecognizers.Add(tapGesture);
-                        chronicDiseaseDesExternalLayout.Children.Add(lbllinkLabel);
+                        chronicDiseaseDesExternalLayout.Children.Add(btnLearnMore);
                         chronicDiseaseDesExternalLayout.Children.Add(boxView);
 
                         chronicDiseaseDesLayout.Children.Add(lblChronicDiseaseDescription);
