@@ -113,8 +113,6 @@ namespace VeldaNo.Droid
 
             DependencyService.RegisterSingleton<IService>(this);
 
-            bool isConfigured = AppCenter.Configured;
-
             LoadApplication(new App());
 
             // Started after LoadApplication. Each brand supplies its own App Center secret.
@@ -125,8 +123,7 @@ namespace VeldaNo.Droid
 
             // App-specific external directory. The value is null when external storage is
             // unavailable; its path is stored, as Properties can only save plain values.
-            var imgPath = GetExternalFilesDir("DirectoryDownloads");
-            Xamarin.Forms.Application.Current.Properties["imagePath"] = imgPath?.AbsolutePath;
+            Xamarin.Forms.Application.Current.Properties["imagePath"] = GetExternalFilesDir("DirectoryDownloads")?.AbsolutePath;
 
             Context context = Android.App.Application.Context;
 
@@ -209,8 +206,7 @@ namespace VeldaNo.Droid
                     Android.Net.Uri uri = intent.Data;
                     using (var stream = ContentResolver.OpenInputStream(intent.Data))
                     {
-                        var path = GetFilePath(uri);
-                        PickImageTaskCompletionSource.SetResult(path);
+                        PickImageTaskCompletionSource.SetResult(GetFilePath(uri));
                     }
                 }
                 else
@@ -354,7 +350,7 @@ namespace VeldaNo.Droid
         private void initFontScale()
         {
             Android.Content.Res.Configuration configuration = Resources.Configuration;
-            configuration.FontScale = (float)1;
+            configuration.FontScale = 1f;
             DisplayMetrics metrics = new DisplayMetrics();
             WindowManager.DefaultDisplay.GetMetrics(metrics);
             metrics.ScaledDensity = configuration.FontScale * metrics.Density;
