@@ -236,13 +236,13 @@ namespace VeldaNo.Droid
         /// </summary>
         private string GetFilePath(Android.Net.Uri uri)
         {
-            string p = "";
+            string filePath = "";
 
             // For content URIs, the text after the last colon of the document id (or of the _id of
             // a media store row) is used as the image _id.
             if (uri.ToString().StartsWith("content"))
             {
-                string toSplit = "";
+                string imageId = "";
                 using (var c = ApplicationContext.ContentResolver.Query(uri, null, null, null, null))
                 {
                     var idColumn = c?.GetColumnIndex("document_id") ?? -1;
@@ -256,12 +256,12 @@ namespace VeldaNo.Droid
                         return null;
                     }
                     var docId = c.GetString(idColumn);
-                    toSplit = docId.Substring(docId.LastIndexOf(":") + 1);
+                    imageId = docId.Substring(docId.LastIndexOf(":") + 1);
                 }
 
                 string path = null;
                 string selection = "_id =? ";
-                using (var cursor = ApplicationContext.ContentResolver.Query(MediaStore.Images.Media.ExternalContentUri, null, selection, new string[] { toSplit }, null))
+                using (var cursor = ApplicationContext.ContentResolver.Query(MediaStore.Images.Media.ExternalContentUri, null, selection, new string[] { imageId }, null))
                 {
                     // Returns null when the query gives no cursor.
                     if (cursor == null) return path;
@@ -297,12 +297,12 @@ namespace VeldaNo.Droid
                     // If no row matches, the result stays an empty string.
                     if (cursor.MoveToFirst())
                     {
-                        p = cursor.GetString(columnIndex);
+                        filePath = cursor.GetString(columnIndex);
                     }
                 }
             }
 
-            return p;
+            return filePath;
         }
         /// <summary>
         /// An open popup gets the Back press first. The activity's own handling runs only if the
@@ -327,9 +327,9 @@ namespace VeldaNo.Droid
         /// </summary>
         public void OpenDeviceSettings()
         {
-            Intent _notificationIntent = new Intent("android.settings.APPLICATION_DETAILS_SETTINGS", Android.Net.Uri.Parse("package:" + CrossCurrentActivity.Current.AppContext.PackageName));
-            _notificationIntent.AddFlags(ActivityFlags.NewTask | ActivityFlags.BroughtToFront | ActivityFlags.NewDocument);
-            CrossCurrentActivity.Current.AppContext.StartActivity(_notificationIntent);
+            Intent settingsIntent = new Intent("android.settings.APPLICATION_DETAILS_SETTINGS", Android.Net.Uri.Parse("package:" + CrossCurrentActivity.Current.AppContext.PackageName));
+            settingsIntent.AddFlags(ActivityFlags.NewTask | ActivityFlags.BroughtToFront | ActivityFlags.NewDocument);
+            CrossCurrentActivity.Current.AppContext.StartActivity(settingsIntent);
         }
         #endregion
 
