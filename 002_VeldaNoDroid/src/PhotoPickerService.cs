@@ -25,7 +25,7 @@ namespace VeldaNo.Droid
             var imageIntent = new Intent();
             imageIntent.SetType("image/*");
             imageIntent.SetAction(Intent.ActionGetContent);
-            (MainActivity.Instance as Android.App.Activity).StartActivityForResult(
+            MainActivity.Instance.StartActivityForResult(
                Intent.CreateChooser(imageIntent, "Select Picture"), MainActivity.PickImageId);
 
             // Created after the chooser starts, but before OnActivityResult can run on the main
@@ -116,22 +116,22 @@ namespace VeldaNo.Droid
             // Seconds in the name keep two captures made within the same minute from sharing a
             // file.
             var filename = "MedicalExpense-" + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss") + ".jpg";
-            var tempFolder = new Java.IO.File(Environment.ExternalStorageDirectory, "/Pictures/MedicalExpenses");
-            if (!tempFolder.Exists())
+            var photoFolder = new Java.IO.File(Environment.ExternalStorageDirectory, "/Pictures/MedicalExpenses");
+            if (!photoFolder.Exists())
             {
-                tempFolder.Mkdirs();
+                photoFolder.Mkdirs();
             }
-            string fileName = Environment.ExternalStorageDirectory + "/Pictures/MedicalExpenses/" + filename;
-            Java.IO.File f1 = new Java.IO.File(fileName);
+            string filePath = Environment.ExternalStorageDirectory + "/Pictures/MedicalExpenses/" + filename;
+            Java.IO.File photoFile = new Java.IO.File(filePath);
 
             Intent intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
-            intent.PutExtra(Android.Provider.MediaStore.ExtraOutput, Uri.FromFile(f1));
-            intent.PutExtra("FilePath", fileName);
-            (MainActivity.Instance as Android.App.Activity).StartActivityForResult(intent, MainActivity.TakePhotoId);
+            intent.PutExtra(Android.Provider.MediaStore.ExtraOutput, Uri.FromFile(photoFile));
+            intent.PutExtra("FilePath", filePath);
+            MainActivity.Instance.StartActivityForResult(intent, MainActivity.TakePhotoId);
 
             MainActivity.Instance.PickImageTaskCompletionSource = new TaskCompletionSource<string>();
 
-            return await MainActivity.Instance.PickImageTaskCompletionSource.Task == null ? null : fileName;
+            return await MainActivity.Instance.PickImageTaskCompletionSource.Task == null ? null : filePath;
         }
     }
 }
