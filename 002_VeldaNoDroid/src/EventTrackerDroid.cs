@@ -32,14 +32,14 @@ namespace VeldaNo.Droid
 
             if (parameters == null)
             {
-                firebaseAnalytics.LogEvent(eventId, (Android.OS.Bundle)null);
+                firebaseAnalytics.LogEvent(eventId, null);
             }
             else
             {
                 var bundle = new Android.OS.Bundle();
-                foreach (var value in parameters)
+                foreach (var parameter in parameters)
                 {
-                    bundle.PutString(value.Key, value.Value);
+                    bundle.PutString(parameter.Key, parameter.Value);
                 }
                 firebaseAnalytics.LogEvent(eventId, bundle);
             }
