@@ -49,9 +49,7 @@ namespace VeldaNo.Plugin
             var xmlSerializer = new XmlSerializer(typeof(LocalNotification));
             using (StringReader reader = new StringReader(notificationString))
             {
-                var notification = (LocalNotification)xmlSerializer.Deserialize(reader);
-
-                return notification;
+                return (LocalNotification)xmlSerializer.Deserialize(reader);
             }
         }
     }
