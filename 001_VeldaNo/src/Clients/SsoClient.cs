@@ -31,9 +31,7 @@ namespace VeldaNo.Clients
                 return string.Empty;
             }
 
-            string res = GetHttpResponseAsString(url, _authToken);
-
-            return res;
+            return GetHttpResponseAsString(url, _authToken);
         }
 
         public ProfileModel GetProfileDataForUser(string userId)
